@@ -81,7 +81,7 @@ namespace Syrorix.Models.Configuration
     /// <summary>
     /// Senkronizasyon ayarları ve durumu
     /// </summary>
-    public class SyncConfig
+    public partial class SyncConfig
     {
         /// <summary>
         /// Son cari senkronizasyon zamanı

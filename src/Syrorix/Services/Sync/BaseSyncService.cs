@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Syrorix.Models.Configuration;
-using Syrorix.Sync;
 
 namespace Syrorix.Services.Sync
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Syrorix.Models.Configuration;
 using Syrorix.Models.Syveza;
-using Syrorix.Sync;
 
 namespace Syrorix.Services.Sync
 {

@@ -34,7 +34,7 @@ namespace Syrorix.Services.Sync
 
             var selectedDate = _selectedDate;
 
-            LogSyncStart($"SATIŞLAR ({selectedDate:dd.MM.yyyy})");
+            LogSyncStart($"SATIŞLAR ({selectedDate:dd.MM.yyyy})", Config.Sync?.LastSalesSync);
 
             try
             {

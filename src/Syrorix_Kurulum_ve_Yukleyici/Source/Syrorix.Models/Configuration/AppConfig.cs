@@ -265,13 +265,8 @@ namespace Syrorix.Models.Configuration
     /// <summary>
     /// Senkronizasyon Konfigürasyonu
     /// </summary>
-    public class SyncConfig
+    public partial class SyncConfig
     {
-        /// <summary>
-        /// Otomatik senkronizasyon aktif mi?
-        /// </summary>
-        public bool AutoSync { get; set; } = false;
-
         /// <summary>
         /// Senkronizasyon aralığı (dakika)
         /// </summary>
