@@ -1,0 +1,73 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Syrorix.Models.Configuration;
+
+namespace Syrorix.Tests
+{
+    /// <summary>
+    /// Starts a stand-in of stubs/ on a free loopback port and stops it on Dispose.
+    /// </summary>
+    public sealed class StandIn : IDisposable
+    {
+        private readonly Process _process;
+        public int Port { get; }
+
+        public static string RepoRoot
+        {
+            get
+            {
+                var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (!Directory.Exists(Path.Combine(dir.FullName, "stubs")))
+                    dir = dir.Parent;
+                return dir.FullName;
+            }
+        }
+
+        public StandIn(string script, string arguments, string dataFileName, string data)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            string dataFile = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid():N}-{dataFileName}");
+            File.WriteAllText(dataFile, data);
+            _process = Process.Start(new ProcessStartInfo("python3",
+                $"\"{Path.Combine(RepoRoot, "stubs", script)}\" --port {Port} --data \"{dataFile}\" {arguments}")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            _process.StandardOutput.ReadLine(); // the start line: listening
+
+            for (int i = 0; i < 100; i++)
+            {
+                try { using (new TcpClient("127.0.0.1", Port)) return; }
+                catch (SocketException) { Thread.Sleep(100); }
+            }
+            throw new InvalidOperationException(script + " did not start");
+        }
+
+        public static StandIn Mikro(string data) =>
+            new StandIn("mikro_sqlserver.py", "--database MIKRO_TEST --user sa --password gizli", "mikro.sql", data);
+
+        public MikroERPConfig MikroConfig(string password = "gizli") => new MikroERPConfig
+        {
+            Server = $"127.0.0.1,{Port}",
+            Database = "MIKRO_TEST",
+            Username = "sa",
+            Password = password,
+        };
+
+        public void Dispose()
+        {
+            if (!_process.HasExited)
+                _process.Kill();
+            _process.Dispose();
+        }
+    }
+}
