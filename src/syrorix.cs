@@ -2651,7 +2651,7 @@ namespace Syrorix
             // 
             this.txtStockCode.Location = new System.Drawing.Point(496, 25);
             this.txtStockCode.Name = "txtStockCode";
-            this.txtStockCode.Size = new System.Drawing.Size(507, 22);
+            this.txtStockCode.Size = new System.Drawing.Size(150, 22);
             this.txtStockCode.TabIndex = 4;
             this.txtStockCode.Text = "10013677";
             // 

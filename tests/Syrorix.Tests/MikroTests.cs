@@ -1,6 +1,10 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Syrorix.Forms;
 using Syrorix.Services;
 using Xunit;
 
@@ -40,6 +44,43 @@ INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, ca
                 Assert.Equal(new[] { "Merkez Depo", "Şube Depo" }, depolar.Rows.Cast<DataRow>().Select(r => (string)r["DepoAdi"]));
                 Assert.Equal("Merkez", service.GetSorumlulukMerkezleri().Rows[0]["SomIsim"]);
                 Assert.Equal("PRJ01", service.GetProjeler().Rows[0]["ProKod"]);
+            }
+        }
+
+        [Fact]
+        public void WizardMikroTest_AcceptsTheLogin_AndRefusesAWrongPassword()
+        {
+            using (var wizard = new FrmInitialSetup())
+            {
+                void Type(string name, string text) => ((TextBox)wizard.Controls.Find(name, true)[0]).Text = text;
+                var test = typeof(FrmInitialSetup).GetMethod("TestMikroConnection", BindingFlags.NonPublic | BindingFlags.Instance);
+                Type("txtMikroServer", $"127.0.0.1,{_sql.Port}");
+                Type("txtMikroDatabase", "MIKRO_TEST");
+                Type("txtMikroUsername", "sa");
+                Type("txtMikroPassword", "gizli");
+                test.Invoke(wizard, null);
+
+                Type("txtMikroPassword", "yanlis");
+                var refused = Assert.Throws<TargetInvocationException>(() => test.Invoke(wizard, null));
+                Assert.Contains("Login failed for user 'sa'", Assert.IsType<SqlException>(refused.InnerException).Message);
+            }
+
+            using (var service = new MikroERPDataService(_sql.MikroConfig("yanlis")))
+            {
+                Assert.False(service.TestConnection(out string error));
+                Assert.Contains("Login failed", error);
+            }
+        }
+
+        [Fact]
+        public void ExecuteQuery_ThrowsOnAnSqlError_AndTheConnectionStaysUsable()
+        {
+            using (var service = new MikroERPDataService(_sql.MikroConfig()))
+            {
+                Assert.Throws<SqlException>(() => service.ExecuteQuery("SELECT nope FROM STOKLAR"));
+                var table = service.ExecuteQuery("SELECT TOP 1 sto_kod AS Kod, sto_lastup_date AS Tarih FROM STOKLAR WITH (NOLOCK) WHERE sto_lastup_date > '2026-12-01 09:00:00.000'");
+                Assert.Equal("A2", table.Rows[0]["Kod"]);
+                Assert.Equal(new DateTime(2026, 12, 2, 9, 0, 0), table.Rows[0]["Tarih"]);
             }
         }
     }

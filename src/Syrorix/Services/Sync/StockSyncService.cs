@@ -49,7 +49,7 @@ namespace Syrorix.Services.Sync
             else
             {
                 query = @"
-                        SELECT TOP 100
+                        SELECT TOP 3000
                             sto_kod AS Kod,
                             sto_isim AS Ad,
                             CASE WHEN sto_kisa_ismi <> '' THEN sto_kisa_ismi 
