@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -14,7 +15,11 @@ namespace Syrorix.Tests
     public sealed class StandIn : IDisposable
     {
         private readonly Process _process;
+        private readonly List<string> _output = new List<string>();
         public int Port { get; }
+
+        /// <summary>What the stand-in printed so far.</summary>
+        public string Output { get { lock (_output) return string.Join("\n", _output); } }
 
         public static string RepoRoot
         {
@@ -42,7 +47,8 @@ namespace Syrorix.Tests
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             });
-            _process.StandardOutput.ReadLine(); // the start line: listening
+            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.Add(e.Data); };
+            _process.BeginOutputReadLine();
 
             for (int i = 0; i < 100; i++)
             {
@@ -54,6 +60,16 @@ namespace Syrorix.Tests
 
         public static StandIn Mikro(string data) =>
             new StandIn("mikro_sqlserver.py", "--database MIKRO_TEST --user sa --password gizli", "mikro.sql", data);
+
+        public static StandIn Syveza(string json) =>
+            new StandIn("syveza_api.py", "--user syrorix --password gizli", "syveza.json", json);
+
+        public Pos312Config SyvezaConfig(string password = "gizli") => new Pos312Config
+        {
+            BaseUrl = $"http://127.0.0.1:{Port}",
+            Username = "syrorix",
+            Password = password,
+        };
 
         public MikroERPConfig MikroConfig(string password = "gizli") => new MikroERPConfig
         {

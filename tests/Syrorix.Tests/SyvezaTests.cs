@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Syrorix.Helpers;
+using Syrorix.Models.Configuration;
+using Syrorix.Services;
+using Syrorix.Services.Sync;
+using Xunit;
+
+namespace Syrorix.Tests
+{
+    public class SyvezaTests : IDisposable
+    {
+        private const string MikroData = @"
+INSERT INTO STOKLAR (sto_kod, sto_isim, sto_kisa_ismi, sto_birim1_ad, sto_birim2_katsayi, sto_perakende_vergi, sto_reyon_kodu, sto_anagrup_kod, sto_lastup_date) VALUES
+    ('A1', 'Türk Kahvesi 100 g', '', 'ADET', 12, 4, '2', '3', '2026-12-01 09:00:00.000'),
+    ('A2', 'Çay 1 kg', 'Çay', 'ADET', 0, 3, '', '', '2026-12-02 09:00:00.000'),
+    ('A3', 'Kırtasiye', '', 'ADET', 0, 2, '', '', '2026-12-03 09:00:00.000'),
+    ('A4', 'Fiyatsız', '', 'ADET', 0, 4, '', '', '2026-12-04 09:00:00.000');
+INSERT INTO STOK_SATIS_FIYAT_LISTELERI VALUES ('A1', 1, 0, 85.5), ('A1', 1, 2, 89.9), ('A2', 1, 0, 240), ('A3', 1, 0, 10);
+INSERT INTO BARKOD_TANIMLARI VALUES ('869001', 'A1', 1, 0), ('869012', 'A1', 2, 0);
+INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, cari_vdaire_no, cari_CepTel, cari_efatura_fl, cari_satis_fk, cari_lastup_date) VALUES
+    ('6f1c7c52-0d3e-4a8e-9a55-0b9a1d2c3e01', '120.0001', 'Perakende', '', '', '', 0, 1, '2026-12-01 10:00:00.000'),
+    ('6f1c7c52-0d3e-4a8e-9a55-0b9a1d2c3e02', '120.0002', 'Yıldız Gıda', 'Kadıköy', '123', '0532', 1, 2, '2026-12-02 10:00:00.250');
+INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sokak, adr_ilce, adr_il, adr_iptal) VALUES
+    ('120.0002', 1, 'Bağdat Cad.', 'Gül Sok.', 'Kadıköy', 'İstanbul', 0), ('120.0002', 2, 'Eski', '', '', '', 1);
+";
+        private const string SyvezaData = @"{""departments"": [
+            {""id"": 1, ""name"": ""KDV %20"", ""taxValue"": 20}, {""id"": 2, ""name"": ""KDV %10"", ""taxValue"": 10}]}";
+
+        private readonly StandIn _sql = StandIn.Mikro(MikroData);
+        private readonly StandIn _syveza = StandIn.Syveza(SyvezaData);
+        private readonly List<string> _log = new List<string>();
+
+        public SyvezaTests()
+        {
+            var config = new AppConfig { IsConfigured = true, Syveza = _syveza.SyvezaConfig(), MikroERP = _sql.MikroConfig() };
+            config.Mapping.DepartmentMappings.Add(new DepartmentMapping { Pos312DepartmentId = 1, MikroVergiPntr = 4 });
+            config.Mapping.DepartmentMappings.Add(new DepartmentMapping { Pos312DepartmentId = 2, MikroVergiPntr = 3 });
+            ConfigManager.Update(config);
+        }
+
+        public void Dispose()
+        {
+            _sql.Dispose();
+            _syveza.Dispose();
+        }
+
+        private void AppendDebug(string line) => _log.Add(line);
+
+        [Fact]
+        public async Task Login_IsRefusedForAWrongPassword_AndAcceptedForTheRightOne()
+        {
+            using (var client = new Pos312ApiClient(_syveza.SyvezaConfig("yanlis")))
+                Assert.False((await client.LoginAsync()).Success);
+            using (var client = new Pos312ApiClient(_syveza.SyvezaConfig()))
+            {
+                Assert.True((await client.LoginAsync()).Success);
+                Assert.Equal(new[] { 1, 2 }, (await client.GetDepartmentsAsync()).Data.Select(d => d.id));
+            }
+        }
+
+        [Fact]
+        public async Task CustomerSync_SendsChangedCustomersWithAddresses_AndSavesLastCariSync()
+        {
+            var result = await new CustomerSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None);
+
+            Assert.Equal(2, result.SuccessCount);
+            Assert.Equal(new DateTime(2026, 12, 2, 10, 0, 0, 250), ConfigManager.Load().Sync.LastCariSync);
+            using (var client = new Pos312ApiClient(_syveza.SyvezaConfig()))
+            {
+                var customer = (await client.GetCustomerByIdAsync(Guid.Parse("6f1c7c52-0d3e-4a8e-9a55-0b9a1d2c3e02"))).Data;
+                Assert.Equal(("120.0002", "Yıldız Gıda", "Kadıköy", true, 1), (customer.CustomerCode, customer.Name, customer.TaxOffice, customer.EInvoice, customer.PriceOrdr));
+                Assert.Equal("Bağdat Cad.  Gül Sok.    Kadıköy İstanbul", Assert.Single(customer.Addresses).Address);
+                Assert.Equal("0532", Assert.Single(customer.Phones).Phone);
+            }
+
+            var again = await new CustomerSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None);
+            Assert.Equal(0, again.TotalProcessed);
+        }
+
+        [Fact]
+        public async Task StockSync_SendsPricedCardsWithBarcodesPricesAndDepartment_AndSavesLastStockSync()
+        {
+            var result = await new StockSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None);
+
+            Assert.Equal(2, result.SuccessCount);
+            Assert.Equal(1, result.ErrorCount); // A3: VAT pointer 2 has no department
+            Assert.Equal(new DateTime(2026, 12, 2, 9, 0, 0), ConfigManager.Load().Sync.LastStockSync);
+            using (var client = new Pos312ApiClient(_syveza.SyvezaConfig()))
+            {
+                var stock = (await client.GetStockAsync("A1")).Data;
+                Assert.Equal(("Türk Kahvesi 100 g", "Türk Kahvesi 100 g"), (stock.name, stock.shortName));
+                Assert.Equal(new[] { ("869001", 1m), ("869012", 12m) }, stock.stockBarcodes.Select(b => (b.barcode, b.multiplier)));
+                Assert.Equal(new[] { (0, 85.5m), (2, 89.9m) }, stock.stockPrices.Select(p => (p.storeId, p.price)));
+                Assert.Equal(1, Assert.Single(stock.stockDepartments).departmentId);
+                Assert.Equal(3, Assert.Single(stock.stockGroups).groupId);
+                Assert.Equal(2, Assert.Single(stock.stockRayons).rayonId);
+                Assert.Equal(2, Assert.Single((await client.GetStockAsync("A2")).Data.stockDepartments).departmentId);
+                Assert.Null((await client.GetStockAsync("A3")).Data);
+                Assert.Equal(2, (await client.GetStocksAsync(0, 10, "")).Data.Count);
+            }
+        }
+
+        [Fact]
+        public async Task AddTransfer_ReachesTheStandIn_AndAnEmptyStoreListIsRefused()
+        {
+            using (var client = new Pos312ApiClient(_syveza.SyvezaConfig()))
+            {
+                Assert.True((await client.AddTransferAsync(new List<int> { 1001, 1002 })).Success);
+                Assert.False((await client.AddTransferAsync(new List<int>())).Success);
+            }
+            Assert.Contains("addtransfer: stockMode=2 stores=[1001, 1002]", _syveza.Output);
+        }
+
+        [Fact]
+        public async Task VergiEslestirme_MatchesMikroVatRatesToSyvezaDepartments()
+        {
+            var matches = await new VergiEslestirmeService(_sql.MikroConfig(), _syveza.SyvezaConfig()).GetVergiEslestirmeleri();
+
+            Assert.Equal(21, matches.Count);
+            Assert.Equal(1, matches.Single(m => m.MikroVergiPntr == 4).Pos312DepartmentId);
+            Assert.Equal(2, matches.Single(m => m.MikroVergiPntr == 3).Pos312DepartmentId);
+            Assert.False(matches.Single(m => m.MikroVergiPntr == 2).IsEslesti); // %1: no department
+        }
+    }
+}
