@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using Syrorix.Helpers;
 using Syrorix.Models.Configuration;
+using Syrorix.Models.MikroERP;
 using Syrorix.Models.Syveza;
 
 namespace Syrorix.Services
@@ -160,6 +161,31 @@ namespace Syrorix.Services
                 SELECT pro_kodu AS ProKod, pro_adi AS ProIsim
                 FROM PROJELER WITH (NOLOCK)
                 ORDER BY pro_kodu");
+        }
+
+        public DataTable GetCariKartlar()
+        {
+            return ExecuteQuery(@"
+                SELECT cari_kod AS Kod, cari_unvan1 AS Unvan
+                FROM CARI_HESAPLAR WITH (NOLOCK)
+                ORDER BY cari_kod");
+        }
+
+        public DataTable GetKasalar(KasaTipi kasaTipi)
+        {
+            return ExecuteQuery($@"
+                SELECT kas_kod AS Kod, kas_isim AS Isim
+                FROM KASALAR WITH (NOLOCK)
+                WHERE kas_tip = {(int)kasaTipi}
+                ORDER BY kas_kod");
+        }
+
+        public DataTable GetBankalar()
+        {
+            return ExecuteQuery(@"
+                SELECT ban_kod AS Kod, ban_ismi AS Isim
+                FROM BANKALAR WITH (NOLOCK)
+                ORDER BY ban_kod");
         }
 
         /// <summary>

@@ -1,19 +1,20 @@
-using System;
-using System.Windows.Forms;
-
 namespace Syrorix.Forms
 {
     /// <summary>
     /// MikroERP banka seçim formu
     /// </summary>
-    public class FrmMikroBankaSec : Form
+    public class FrmMikroBankaSec : FrmMikroKayitSecim
     {
         public static string SelectedBankaKod { get; private set; }
         public static string SelectedBankaIsim { get; private set; }
 
         public FrmMikroBankaSec()
+            : base("Mikro Banka Seçimi", service => service.GetBankalar(), row =>
+            {
+                SelectedBankaKod = row["Kod"].ToString();
+                SelectedBankaIsim = row["Isim"].ToString();
+            })
         {
-            throw new NotImplementedException("Issue #8: banka seçim formu");
         }
     }
 }
