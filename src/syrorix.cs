@@ -122,6 +122,9 @@ namespace Syrorix
 
         private void FrmMain_Load(object sender, EventArgs e)
         {
+            Logger.SalesLogWritten += OnLogWritten;
+            this.Disposed += (s, args) => Logger.SalesLogWritten -= OnLogWritten;
+
             // Yapılandırma kontrolü
             if (Helpers.ConfigManager.IsConfigured())
             {

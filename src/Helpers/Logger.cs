@@ -83,18 +83,25 @@ namespace Syrorix.Helpers
                     
                     File.AppendAllText(filePath, logLine + Environment.NewLine);
 
-                    // Satış loglarını UI'da gösterim için event tetikle
-                    if (triggerSalesEvent)
-                    {
-                        SalesLogWritten?.Invoke(level, message);
-                    }
-
                     // Konsola da yaz
                     Console.WriteLine(logLine);
                 }
                 catch
                 {
                     // Log yazma hatasını yutuyoruz ki uygulama patlamasın
+                }
+            }
+
+            // Satış loglarını UI'da gösterim için event tetikle (kilit dışında: UI Invoke ile kilitlenmesin)
+            if (triggerSalesEvent)
+            {
+                try
+                {
+                    SalesLogWritten?.Invoke(level, message);
+                }
+                catch
+                {
+                    // UI kapanmış olabilir
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using Syrorix.Helpers;
 using Syrorix.Models.Configuration;
 using Syrorix.Models.MikroERP;
@@ -188,12 +189,60 @@ namespace Syrorix.Services
                 ORDER BY ban_kod");
         }
 
+        #region Satış Aktarımı (Açık Fatura + Tahsilat Makbuzu)
+
+        // Mikro evrak kodları
+        private const int CHA_EVRAK_SATIS_FATURASI = 63;
+        private const int CHA_EVRAK_TAHSILAT_MAKBUZU = 1;
+        private const int CHA_EVRAK_TEDIYE_MAKBUZU = 64;
+        private const int CHA_TIP_BORC = 0;
+        private const int CHA_TIP_ALACAK = 1;
+        private const int NORMAL = 0;
+        private const int IADE = 1;
+        private const int CHA_KASA_HIZMET_BANKA = 2;
+        private const int CHA_KASA_HIZMET_KASA = 4;
+        private const int STH_EVRAK_GIRIS_FATURASI = 3;
+        private const int STH_EVRAK_CIKIS_FATURASI = 4;
+        private const int STH_TIP_GIRIS = 0;
+        private const int STH_TIP_CIKIS = 1;
+        private const int SATIS_TIPI_IADE = 3;
+
+        /// <summary>
+        /// Bir fatura (ve varsa makbuzu) için toplanmış satırlar
+        /// </summary>
+        private class SatisBelgesi
+        {
+            public bool Iade;
+            public string CariKod;
+            public DateTime Tarih;
+            public string BelgeNo;
+            public List<StokSatiri> Satirlar = new List<StokSatiri>();
+            public List<OdemeSatiri> Odemeler = new List<OdemeSatiri>();
+        }
+
+        private class StokSatiri
+        {
+            public string StokKod;
+            public int VergiPntr;
+            public decimal Miktar;
+            public decimal Tutar;
+            public decimal Vergi;
+        }
+
+        private class OdemeSatiri
+        {
+            public PaymentMapping Mapping;
+            public decimal Tutar;
+        }
+
         /// <summary>
         /// Tek satışı açık fatura + tahsilat makbuzu olarak aktarır
         /// </summary>
         public bool TransferSaleToMikroERP(Pos312Sale sale, StoreMapping store, List<PaymentMapping> payments, out string errorMessage)
         {
-            throw new NotImplementedException("Issue #5: satış aktarımı");
+            return YazBelgeler(new List<Pos312Sale> { sale }, store, payments, sale.date, $"Fiş {sale.ReceiptNo}",
+                satislar => satislar.Select(s => (s.ReceiptNo, new List<Pos312Sale> { s })),
+                out errorMessage);
         }
 
         /// <summary>
@@ -201,8 +250,250 @@ namespace Syrorix.Services
         /// </summary>
         public bool TransferSalesSummaryToMikroERP(List<Pos312Sale> sales, StoreMapping store, List<PaymentMapping> payments, DateTime date, out string errorMessage)
         {
-            throw new NotImplementedException("Issue #5: gruplu satış aktarımı");
+            string belgeNo = $"{date:yyyyMMdd}-{store.Pos312StoreId}";
+            return YazBelgeler(sales, store, payments, date.Date, $"Mağaza {store.StoreName} {date:dd.MM.yyyy}",
+                satislar => new[] { (belgeNo, satislar) },
+                out errorMessage);
         }
+
+        /// <summary>
+        /// Satışları doğrular, belgelere ayırır ve tek SQL transaction'ı içinde yazar
+        /// </summary>
+        private bool YazBelgeler(List<Pos312Sale> sales, StoreMapping store, List<PaymentMapping> payments, DateTime tarih,
+            string aciklama, Func<List<Pos312Sale>, IEnumerable<(string BelgeNo, List<Pos312Sale> Satislar)>> grupla, out string errorMessage)
+        {
+            errorMessage = null;
+            SqlTransaction transaction = null;
+            try
+            {
+                var departmanlar = ConfigManager.Current.Mapping?.DepartmentMappings ?? new List<DepartmentMapping>();
+                var belgeler = new List<SatisBelgesi>();
+
+                foreach (var grup in grupla(sales))
+                {
+                    // İade / satış ve açık hesap carisine göre ayrı faturalar
+                    foreach (var belgeGrubu in grup.Satislar
+                        .GroupBy(s => new { Iade = s.type == SATIS_TIPI_IADE, Cari = AcikHesapCarisi(s, payments) }))
+                    {
+                        bool iade = belgeGrubu.Key.Iade;
+                        belgeler.Add(BelgeOlustur(belgeGrubu.ToList(), iade,
+                            belgeGrubu.Key.Cari ?? (iade ? store.IadeCariKod : store.SatisCariKod),
+                            tarih, grup.BelgeNo, payments, departmanlar));
+                    }
+                }
+
+                transaction = GetConnection().BeginTransaction();
+                foreach (var belge in belgeler)
+                {
+                    YazFatura(belge, store, transaction);
+                    YazMakbuz(belge, store, transaction);
+                }
+                transaction.Commit();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                try { transaction?.Rollback(); } catch { /* bağlantı kopmuş olabilir */ }
+                errorMessage = ex.Message;
+                Logger.SalesError($"{aciklama} MikroERP'e aktarılamadı: {ex.Message}", ex is InvalidOperationException ? null : ex);
+                return false;
+            }
+            finally
+            {
+                transaction?.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Satış açık hesaba yapılmışsa (ACIK_HESAP eşleşmeli ödeme) o eşleşmenin cari kodunu döndürür
+        /// </summary>
+        private static string AcikHesapCarisi(Pos312Sale sale, List<PaymentMapping> payments)
+        {
+            var acikHesap = sale.payments
+                .Where(p => p.status)
+                .Select(p => payments.FirstOrDefault(m => m.Pos312PaymentId == p.paymentId && m.Aktif))
+                .Where(m => m != null && m.MikroPaymentType == "ACIK_HESAP")
+                .Select(m => new AcikHesapType { Pos312PaymentId = m.Pos312PaymentId, MikroPaymentCode = m.MikroPaymentCode })
+                .FirstOrDefault();
+
+            sale.ACIKHESAP = acikHesap != null;
+            sale.ACIKHESAP_CARIKOD = acikHesap?.MikroPaymentCode ?? "";
+            return acikHesap?.MikroPaymentCode;
+        }
+
+        private static SatisBelgesi BelgeOlustur(List<Pos312Sale> sales, bool iade, string cariKod, DateTime tarih, string belgeNo,
+            List<PaymentMapping> payments, List<DepartmentMapping> departmanlar)
+        {
+            if (string.IsNullOrEmpty(cariKod))
+                throw new InvalidOperationException($"{(iade ? "İade" : "Satış")} carisi eşleştirilmemiş (belge {belgeNo})");
+
+            var belge = new SatisBelgesi { Iade = iade, CariKod = cariKod, Tarih = tarih, BelgeNo = belgeNo };
+
+            foreach (var sale in sales)
+            {
+                foreach (var odeme in sale.payments.Where(p => p.status))
+                {
+                    var mapping = payments.FirstOrDefault(m => m.Pos312PaymentId == odeme.paymentId && m.Aktif);
+                    if (mapping == null)
+                        throw new InvalidOperationException(
+                            $"Fiş {sale.ReceiptNo}: ödeme tipi {odeme.description} (PaymentId={odeme.paymentId}) eşleştirilmemiş");
+                    if (mapping.MikroPaymentType == "ACIK_HESAP")
+                        continue;
+
+                    var satir = belge.Odemeler.FirstOrDefault(o => o.Mapping == mapping);
+                    if (satir == null)
+                        belge.Odemeler.Add(satir = new OdemeSatiri { Mapping = mapping });
+                    satir.Tutar += odeme.change ? -odeme.amount : odeme.amount;
+                }
+
+                foreach (var item in sale.sales.Where(i => i.status))
+                {
+                    var vergiPntr = departmanlar.FirstOrDefault(d => d.Pos312DepartmentId == item.departmentId)?.MikroVergiPntr;
+                    if (!vergiPntr.HasValue)
+                        throw new InvalidOperationException(
+                            $"Fiş {sale.ReceiptNo}: {item.stockCode} ürününün departmanı ({item.departmentId}) için KDV eşleştirmesi yok");
+
+                    var satir = belge.Satirlar.FirstOrDefault(s => s.StokKod == item.stockCode && s.VergiPntr == vergiPntr.Value);
+                    if (satir == null)
+                        belge.Satirlar.Add(satir = new StokSatiri { StokKod = item.stockCode, VergiPntr = vergiPntr.Value });
+                    satir.Miktar += item.Quantity;
+                    satir.Tutar += item.TotalPrice - item.TaxAmount;
+                    satir.Vergi += item.TaxAmount;
+                }
+            }
+
+            belge.Odemeler.RemoveAll(o => o.Tutar == 0);
+            return belge;
+        }
+
+        private int SonrakiEvrakSira(string seri, int evrakTip, SqlTransaction transaction)
+        {
+            using (var command = new SqlCommand(@"
+                SELECT ISNULL(MAX(cha_evrakno_sira), 0) + 1
+                FROM CARI_HESAP_HAREKETLERI
+                WHERE cha_evrak_tip = @tip AND cha_evrakno_seri = @seri", transaction.Connection, transaction))
+            {
+                command.Parameters.AddWithValue("@tip", evrakTip);
+                command.Parameters.AddWithValue("@seri", seri ?? "");
+                return Convert.ToInt32(command.ExecuteScalar());
+            }
+        }
+
+        private void YazFatura(SatisBelgesi belge, StoreMapping store, SqlTransaction transaction)
+        {
+            string seri = (belge.Iade ? store.IadeEvrakSeri : store.SatisEvrakSeri) ?? "";
+            int sira = SonrakiEvrakSira(seri, CHA_EVRAK_SATIS_FATURASI, transaction);
+            string faturaGuid = Guid.NewGuid().ToString();
+            decimal tutar = belge.Satirlar.Sum(s => s.Tutar);
+            decimal vergi = belge.Satirlar.Sum(s => s.Vergi);
+
+            YazChaSatiri(transaction, faturaGuid, belge, CHA_EVRAK_SATIS_FATURASI, seri, sira, 0,
+                belge.Iade ? CHA_TIP_ALACAK : CHA_TIP_BORC, belge.Iade ? IADE : NORMAL, belge.CariKod,
+                0, "", tutar + vergi, tutar, vergi, store, $"Syveza {(belge.Iade ? "iade" : "satış")} {belge.BelgeNo}");
+
+            int satirNo = 0;
+            foreach (var satir in belge.Satirlar)
+            {
+                using (var command = new SqlCommand(@"
+                    INSERT INTO STOK_HAREKETLERI (sth_Guid, sth_tarih, sth_tip, sth_normal_iade, sth_evraktip,
+                        sth_evrakno_seri, sth_evrakno_sira, sth_satirno, sth_belge_no, sth_stok_kod, sth_cari_kodu,
+                        sth_miktar, sth_tutar, sth_vergi_pntr, sth_vergi, sth_giris_depo_no, sth_cikis_depo_no,
+                        sth_stok_srm_merkezi, sth_proje_kodu, sth_fat_uid, sth_create_user, sth_create_date)
+                    VALUES (@guid, @tarih, @tip, @normalIade, @evrakTip,
+                        @seri, @sira, @satirNo, @belgeNo, @stokKod, @cariKod,
+                        @miktar, @tutar, @vergiPntr, @vergi, @girisDepo, @cikisDepo,
+                        @srmMerkezi, @projeKodu, @faturaGuid, @user, GETDATE())", transaction.Connection, transaction))
+                {
+                    command.Parameters.AddWithValue("@guid", Guid.NewGuid().ToString());
+                    command.Parameters.AddWithValue("@tarih", belge.Tarih);
+                    command.Parameters.AddWithValue("@tip", belge.Iade ? STH_TIP_GIRIS : STH_TIP_CIKIS);
+                    command.Parameters.AddWithValue("@normalIade", belge.Iade ? IADE : NORMAL);
+                    command.Parameters.AddWithValue("@evrakTip", belge.Iade ? STH_EVRAK_GIRIS_FATURASI : STH_EVRAK_CIKIS_FATURASI);
+                    command.Parameters.AddWithValue("@seri", seri);
+                    command.Parameters.AddWithValue("@sira", sira);
+                    command.Parameters.AddWithValue("@satirNo", satirNo++);
+                    command.Parameters.AddWithValue("@belgeNo", belge.BelgeNo);
+                    command.Parameters.AddWithValue("@stokKod", satir.StokKod);
+                    command.Parameters.AddWithValue("@cariKod", belge.CariKod);
+                    command.Parameters.AddWithValue("@miktar", satir.Miktar);
+                    command.Parameters.AddWithValue("@tutar", Math.Round(satir.Tutar, 4));
+                    command.Parameters.AddWithValue("@vergiPntr", satir.VergiPntr);
+                    command.Parameters.AddWithValue("@vergi", Math.Round(satir.Vergi, 4));
+                    command.Parameters.AddWithValue("@girisDepo", belge.Iade ? store.MikroDepoNo : 0);
+                    command.Parameters.AddWithValue("@cikisDepo", belge.Iade ? 0 : store.MikroDepoNo);
+                    command.Parameters.AddWithValue("@srmMerkezi", store.SorumlulukMerkeziKodu ?? "");
+                    command.Parameters.AddWithValue("@projeKodu", store.ProjeKodu ?? "");
+                    command.Parameters.AddWithValue("@faturaGuid", faturaGuid);
+                    command.Parameters.AddWithValue("@user", _config.MikroUserNo);
+                    command.ExecuteNonQuery();
+                }
+            }
+
+            Logger.SalesInfo($"Açık fatura {seri}-{sira} yazıldı: {(belge.Iade ? "iade" : "satış")}, cari {belge.CariKod}, " +
+                $"{belge.Satirlar.Count} satır, {tutar + vergi:N2} TL (belge {belge.BelgeNo})");
+        }
+
+        private void YazMakbuz(SatisBelgesi belge, StoreMapping store, SqlTransaction transaction)
+        {
+            if (belge.Odemeler.Count == 0)
+                return;
+
+            string seri = store.TahsilatEvrakSeri ?? "";
+            int evrakTip = belge.Iade ? CHA_EVRAK_TEDIYE_MAKBUZU : CHA_EVRAK_TAHSILAT_MAKBUZU;
+            int sira = SonrakiEvrakSira(seri, evrakTip, transaction);
+
+            int satirNo = 0;
+            foreach (var odeme in belge.Odemeler)
+            {
+                bool banka = odeme.Mapping.MikroPaymentType == "KREDI_KARTI" || odeme.Mapping.MikroPaymentType == "HAVALE_SOZU";
+                YazChaSatiri(transaction, Guid.NewGuid().ToString(), belge, evrakTip, seri, sira, satirNo++,
+                    belge.Iade ? CHA_TIP_BORC : CHA_TIP_ALACAK, NORMAL, store.TahsilatCariKod ?? "",
+                    banka ? CHA_KASA_HIZMET_BANKA : CHA_KASA_HIZMET_KASA, odeme.Mapping.MikroPaymentCode ?? "",
+                    odeme.Tutar, 0, 0, store, $"Syveza {odeme.Mapping.Pos312PaymentName} {belge.BelgeNo}");
+            }
+
+            Logger.SalesInfo($"{(belge.Iade ? "Tediye" : "Tahsilat")} makbuzu {seri}-{sira} yazıldı: cari {store.TahsilatCariKod}, " +
+                $"{belge.Odemeler.Count} satır, {belge.Odemeler.Sum(o => o.Tutar):N2} TL (belge {belge.BelgeNo})");
+        }
+
+        private void YazChaSatiri(SqlTransaction transaction, string guid, SatisBelgesi belge, int evrakTip, string seri, int sira,
+            int satirNo, int chaTip, int normalIade, string cariKod, int kasaHizmet, string kasaHizKod,
+            decimal meblag, decimal araToplam, decimal vergi, StoreMapping store, string aciklama)
+        {
+            using (var command = new SqlCommand(@"
+                INSERT INTO CARI_HESAP_HAREKETLERI (cha_Guid, cha_tarihi, cha_evrak_tip, cha_evrakno_seri, cha_evrakno_sira,
+                    cha_satir_no, cha_belge_no, cha_tip, cha_normal_Iade, cha_kod, cha_kasa_hizmet, cha_kasa_hizkod,
+                    cha_meblag, cha_aratoplam, cha_vergi1, cha_srmrkkodu, cha_projekodu, cha_aciklama,
+                    cha_create_user, cha_create_date)
+                VALUES (@guid, @tarih, @evrakTip, @seri, @sira,
+                    @satirNo, @belgeNo, @tip, @normalIade, @cariKod, @kasaHizmet, @kasaHizKod,
+                    @meblag, @araToplam, @vergi, @srmMerkezi, @projeKodu, @aciklama,
+                    @user, GETDATE())", transaction.Connection, transaction))
+            {
+                command.Parameters.AddWithValue("@guid", guid);
+                command.Parameters.AddWithValue("@tarih", belge.Tarih);
+                command.Parameters.AddWithValue("@evrakTip", evrakTip);
+                command.Parameters.AddWithValue("@seri", seri);
+                command.Parameters.AddWithValue("@sira", sira);
+                command.Parameters.AddWithValue("@satirNo", satirNo);
+                command.Parameters.AddWithValue("@belgeNo", belge.BelgeNo);
+                command.Parameters.AddWithValue("@tip", chaTip);
+                command.Parameters.AddWithValue("@normalIade", normalIade);
+                command.Parameters.AddWithValue("@cariKod", cariKod);
+                command.Parameters.AddWithValue("@kasaHizmet", kasaHizmet);
+                command.Parameters.AddWithValue("@kasaHizKod", kasaHizKod);
+                command.Parameters.AddWithValue("@meblag", Math.Round(meblag, 4));
+                command.Parameters.AddWithValue("@araToplam", Math.Round(araToplam, 4));
+                command.Parameters.AddWithValue("@vergi", Math.Round(vergi, 4));
+                command.Parameters.AddWithValue("@srmMerkezi", store.SorumlulukMerkeziKodu ?? "");
+                command.Parameters.AddWithValue("@projeKodu", store.ProjeKodu ?? "");
+                command.Parameters.AddWithValue("@aciklama", aciklama);
+                command.Parameters.AddWithValue("@user", _config.MikroUserNo);
+                command.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
 
         public void Dispose()
         {
