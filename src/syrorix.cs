@@ -91,6 +91,7 @@ namespace Syrorix
         private System.Windows.Forms.Label lblSalesTransferMethod;
         private System.Windows.Forms.Button btnPos312StoreAddTransfer;
         private System.Windows.Forms.ContextMenuStrip trayContextMenu;
+        private System.Windows.Forms.NotifyIcon notifyIcon;
         private System.Windows.Forms.ToolStripMenuItem trayGosterToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripMenuItem trayBaslatDurdurToolStripMenuItem;
@@ -1475,6 +1476,9 @@ namespace Syrorix
 
         private void FrmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (_allowClose)
+                return;
+
             if (MessageBox.Show("Programdan çıkmak istediğinize emin misiniz.?", "Çıkış", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 Logger.Info("Kullanıcı programdan çıkış yaptı.");
@@ -2193,6 +2197,7 @@ namespace Syrorix
             this.btnTestMikroGetCustomers = new System.Windows.Forms.Button();
             this.txtDebug = new System.Windows.Forms.TextBox();
             this.trayContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.trayGosterToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.trayBaslatDurdurToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -2879,6 +2884,14 @@ namespace Syrorix
             this.trayCikisToolStripMenuItem});
             this.trayContextMenu.Name = "trayContextMenu";
             this.trayContextMenu.Size = new System.Drawing.Size(200, 154);
+            // 
+            // notifyIcon
+            // 
+            this.notifyIcon.ContextMenuStrip = this.trayContextMenu;
+            this.notifyIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.notifyIcon.Text = "Syrorix";
+            this.notifyIcon.Visible = true;
+            this.notifyIcon.DoubleClick += new System.EventHandler(this.notifyIcon_DoubleClick);
             // 
             // trayGosterToolStripMenuItem
             // 
