@@ -189,6 +189,99 @@ namespace Syrorix.Services
                 ORDER BY ban_kod");
         }
 
+        #region Aktarım Özeti
+
+        /// <summary>
+        /// Verilen gün satış aktarımının Mikro'ya yazdığı belgelerin mağaza bazlı özeti ve en çok satan ürünler
+        /// </summary>
+        public TransferSummaryReport GetTransferSummary(DateTime date, List<StoreMapping> stores)
+        {
+            var report = new TransferSummaryReport { ReportDate = date.Date };
+
+            foreach (var store in stores)
+            {
+                using (var command = new SqlCommand(@"
+                    SELECT
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri THEN cha_evrakno_sira END) AS SatisAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri THEN cha_meblag ELSE 0 END), 0) AS SatisTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri AND cha_kod <> @satisCari THEN cha_evrakno_sira END) AS AcikHesapAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri AND cha_kod <> @satisCari THEN cha_meblag ELSE 0 END), 0) AS AcikHesapTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 1 AND cha_evrakno_seri = @iadeSeri THEN cha_evrakno_sira END) AS IadeAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 1 AND cha_evrakno_seri = @iadeSeri THEN cha_meblag ELSE 0 END), 0) AS IadeTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 1 AND cha_evrakno_seri = @tahsilatSeri THEN cha_evrakno_sira END) AS TahsilatAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 1 AND cha_evrakno_seri = @tahsilatSeri THEN cha_meblag ELSE 0 END), 0) AS TahsilatTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 64 AND cha_evrakno_seri = @tahsilatSeri THEN cha_evrakno_sira END) AS TediyeAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 64 AND cha_evrakno_seri = @tahsilatSeri THEN cha_meblag ELSE 0 END), 0) AS TediyeTutar
+                    FROM CARI_HESAP_HAREKETLERI WITH (NOLOCK)
+                    WHERE cha_tarihi >= @baslangic AND cha_tarihi < @bitis", GetConnection()))
+                {
+                    command.Parameters.AddWithValue("@satisSeri", store.SatisEvrakSeri ?? "");
+                    command.Parameters.AddWithValue("@satisCari", store.SatisCariKod ?? "");
+                    command.Parameters.AddWithValue("@iadeSeri", store.IadeEvrakSeri ?? "");
+                    command.Parameters.AddWithValue("@tahsilatSeri", store.TahsilatEvrakSeri ?? "");
+                    command.Parameters.AddWithValue("@baslangic", date.Date);
+                    command.Parameters.AddWithValue("@bitis", date.Date.AddDays(1));
+
+                    var table = new DataTable();
+                    using (var adapter = new SqlDataAdapter(command))
+                        adapter.Fill(table);
+                    var row = table.Rows[0];
+
+                    report.StoresSummary.Add(new StoreTransferSummary
+                    {
+                        StoreId = store.Pos312StoreId.ToString(),
+                        StoreName = store.StoreName,
+                        OpenSalesInvoiceCount = Convert.ToInt32(row["SatisAdet"]),
+                        OpenSalesInvoiceTotal = Convert.ToDecimal(row["SatisTutar"]),
+                        OpenAccountInvoiceCount = Convert.ToInt32(row["AcikHesapAdet"]),
+                        OpenAccountInvoiceTotal = Convert.ToDecimal(row["AcikHesapTutar"]),
+                        ReturnInvoiceCount = Convert.ToInt32(row["IadeAdet"]),
+                        ReturnInvoiceTotal = Convert.ToDecimal(row["IadeTutar"]),
+                        CollectionReceiptCount = Convert.ToInt32(row["TahsilatAdet"]),
+                        CollectionReceiptTotal = Convert.ToDecimal(row["TahsilatTutar"]),
+                        PaymentReceiptCount = Convert.ToInt32(row["TediyeAdet"]),
+                        PaymentReceiptTotal = Convert.ToDecimal(row["TediyeTutar"])
+                    });
+                }
+            }
+
+            report.GrandTotalSales = report.StoresSummary.Sum(s => s.OpenSalesInvoiceTotal);
+            report.GrandTotalReturns = report.StoresSummary.Sum(s => s.ReturnInvoiceTotal);
+            report.GrandTotalCollections = report.StoresSummary.Sum(s => s.CollectionReceiptTotal);
+            report.GrandTotalPayments = report.StoresSummary.Sum(s => s.PaymentReceiptTotal);
+
+            // En çok satan ürünler: günün satış faturası satırları, ciroya göre ilk 10
+            var products = ExecuteQuery($@"
+                SELECT TOP 10
+                    H.sth_stok_kod AS StokKod,
+                    ISNULL(S.sto_isim, '') AS StokAdi,
+                    SUM(H.sth_miktar) AS Miktar,
+                    SUM(H.sth_tutar + H.sth_vergi) AS Ciro
+                FROM STOK_HAREKETLERI H WITH (NOLOCK)
+                LEFT JOIN STOKLAR S WITH (NOLOCK) ON S.sto_kod = H.sth_stok_kod
+                WHERE H.sth_evraktip = {STH_EVRAK_CIKIS_FATURASI} AND H.sth_normal_iade = {NORMAL}
+                  AND H.sth_tarih >= '{date.Date:yyyy-MM-dd HH:mm:ss.fff}' AND H.sth_tarih < '{date.Date.AddDays(1):yyyy-MM-dd HH:mm:ss.fff}'
+                GROUP BY H.sth_stok_kod, S.sto_isim
+                ORDER BY SUM(H.sth_tutar + H.sth_vergi) DESC, H.sth_stok_kod");
+
+            int rank = 0;
+            foreach (DataRow row in products.Rows)
+            {
+                report.TopProducts.Add(new TopSellingProduct
+                {
+                    Rank = ++rank,
+                    StockCode = row["StokKod"].ToString(),
+                    StockName = row["StokAdi"].ToString(),
+                    TotalQuantity = Convert.ToDecimal(row["Miktar"]),
+                    TotalRevenue = Convert.ToDecimal(row["Ciro"])
+                });
+            }
+
+            return report;
+        }
+
+        #endregion
+
         #region Satış Aktarımı (Açık Fatura + Tahsilat Makbuzu)
 
         // Mikro evrak kodları
