@@ -223,9 +223,9 @@ namespace Syrorix.Forms
             MaximizeBox = false;
             Name = "FrmTransferSummary";
             StartPosition = FormStartPosition.CenterScreen;
-            grpMagazalar.ResumeLayout(false);
-            grpToplamlar.ResumeLayout(false);
-            grpUrunler.ResumeLayout(false);
+            grpMagazalar.ResumeLayout();
+            grpToplamlar.ResumeLayout();
+            grpUrunler.ResumeLayout();
             ResumeLayout(false);
             PerformLayout();
         }
