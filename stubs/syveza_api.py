@@ -61,6 +61,7 @@ class SyvezaState:
 
 class Handler(BaseHTTPRequestHandler):
     server_version = "SyvezaStandIn/1.0"
+    protocol_version = "HTTP/1.1"  # keep-alive: clients reuse their connections
 
     def log_message(self, fmt, *args):
         pass

@@ -50,12 +50,11 @@ namespace Syrorix.Tests
             _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_output) _output.Add(e.Data); };
             _process.BeginOutputReadLine();
 
-            for (int i = 0; i < 100; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", Port)) return; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
-            throw new InvalidOperationException(script + " did not start");
+            // Ready once it has printed its start line (it prints it after binding its port)
+            for (int i = 0; i < 100 && Output.Length == 0; i++)
+                Thread.Sleep(100);
+            if (Output.Length == 0)
+                throw new InvalidOperationException(script + " did not start");
         }
 
         public static StandIn Mikro(string data) =>
@@ -83,6 +82,7 @@ namespace Syrorix.Tests
         {
             if (!_process.HasExited)
                 _process.Kill();
+            _process.WaitForExit();
             _process.Dispose();
         }
     }
