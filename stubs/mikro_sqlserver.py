@@ -157,7 +157,7 @@ def encode_value(value, kind):
     if kind is float:
         return bytes([8]) + struct.pack("<d", float(value))
     if kind is decimal.Decimal:
-        d = decimal.Decimal(value)
+        d = decimal.Decimal(str(value))
         scaled = int((abs(d) * 10**6).to_integral_value(decimal.ROUND_HALF_EVEN))
         return bytes([17, 0 if d < 0 else 1]) + scaled.to_bytes(16, "little")
     if kind is datetime.datetime:
@@ -207,10 +207,6 @@ def encode_result_rows(description, rows):
             kind = kinds[i]
             if kind is int and value is not None:
                 out += bytes([sizes[i]]) + int(value).to_bytes(sizes[i], "little", signed=True)
-            elif kind is decimal.Decimal and value is not None:
-                out += encode_value(decimal.Decimal(str(value)), kind)
-            elif kind is float and value is not None:
-                out += encode_value(float(value), kind)
             else:
                 out += encode_value(value, kind)
     return bytes(out)
