@@ -306,6 +306,7 @@ namespace Syrorix.Services
         private class SatisBelgesi
         {
             public bool Iade;
+            public bool AcikHesap;
             public string CariKod;
             public DateTime Tarih;
             public string BelgeNo;
@@ -369,9 +370,11 @@ namespace Syrorix.Services
                         .GroupBy(s => new { Iade = s.type == SATIS_TIPI_IADE, Cari = AcikHesapCarisi(s, payments) }))
                     {
                         bool iade = belgeGrubu.Key.Iade;
-                        belgeler.Add(BelgeOlustur(belgeGrubu.ToList(), iade,
+                        var belge = BelgeOlustur(belgeGrubu.ToList(), iade,
                             belgeGrubu.Key.Cari ?? (iade ? store.IadeCariKod : store.SatisCariKod),
-                            tarih, grup.BelgeNo, payments, departmanlar));
+                            tarih, grup.BelgeNo, payments, departmanlar);
+                        belge.AcikHesap = belgeGrubu.Key.Cari != null;
+                        belgeler.Add(belge);
                     }
                 }
 
@@ -531,6 +534,8 @@ namespace Syrorix.Services
             if (belge.Odemeler.Count == 0)
                 return;
 
+            // Açık hesap carisine yazılan belgenin makbuzu da o cariye, diğerleri mağazanın tahsilat carisine
+            string cariKod = belge.AcikHesap ? belge.CariKod : store.TahsilatCariKod ?? "";
             string seri = store.TahsilatEvrakSeri ?? "";
             int evrakTip = belge.Iade ? CHA_EVRAK_TEDIYE_MAKBUZU : CHA_EVRAK_TAHSILAT_MAKBUZU;
             int sira = SonrakiEvrakSira(seri, evrakTip, transaction);
@@ -540,12 +545,12 @@ namespace Syrorix.Services
             {
                 bool banka = odeme.Mapping.MikroPaymentType == "KREDI_KARTI" || odeme.Mapping.MikroPaymentType == "HAVALE_SOZU";
                 YazChaSatiri(transaction, Guid.NewGuid().ToString(), belge, evrakTip, seri, sira, satirNo++,
-                    belge.Iade ? CHA_TIP_BORC : CHA_TIP_ALACAK, NORMAL, store.TahsilatCariKod ?? "",
+                    belge.Iade ? CHA_TIP_BORC : CHA_TIP_ALACAK, NORMAL, cariKod,
                     banka ? CHA_KASA_HIZMET_BANKA : CHA_KASA_HIZMET_KASA, odeme.Mapping.MikroPaymentCode ?? "",
                     odeme.Tutar, 0, 0, store, $"Syveza {odeme.Mapping.Pos312PaymentName} {belge.BelgeNo}");
             }
 
-            Logger.SalesInfo($"{(belge.Iade ? "Tediye" : "Tahsilat")} makbuzu {seri}-{sira} yazıldı: cari {store.TahsilatCariKod}, " +
+            Logger.SalesInfo($"{(belge.Iade ? "Tediye" : "Tahsilat")} makbuzu {seri}-{sira} yazıldı: cari {cariKod}, " +
                 $"{belge.Odemeler.Count} satır, {belge.Odemeler.Sum(o => o.Tutar):N2} TL (belge {belge.BelgeNo})");
         }
 

@@ -32,12 +32,12 @@ INSERT INTO CARI_HESAPLAR (cari_kod, cari_unvan1, cari_lastup_date) VALUES ('120
             $@"{{""id"": ""S{stan}"", ""storeId"": 1001, ""date"": ""2026-12-09T{time}"", ""batchNo"": 7, ""stanNo"": {stan}, ""status"": 1, ""type"": {type},
                 ""sales"": [{items}], ""payments"": [{payments}]}}";
 
-        /// <summary>A cash sale with change, a card sale, a return and an open-account sale (and one of another day).</summary>
+        /// <summary>A cash sale with change, a card sale, a return and an open-account sale paid partly in cash (and one of another day).</summary>
         public static readonly string SyvezaDay = "{\"documents\": [" + string.Join(",",
             Sale(1, 1, "10:00:00", Item("A1", 2, 85.5m, 1, 20) + "," + Item("A2", 1, 240, 2, 10), Pay(1, 450) + "," + Pay(1, 39, change: true)),
             Sale(2, 1, "11:00:00", Item("A2", 2, 240, 2, 10), Pay(2, 480)),
             Sale(3, 3, "12:00:00", Item("A1", 1, 85.5m, 1, 20), Pay(1, 85.5m)),
-            Sale(4, 1, "13:00:00", Item("A1", 1, 85.5m, 1, 20), Pay(3, 85.5m)),
+            Sale(4, 1, "13:00:00", Item("A1", 1, 85.5m, 1, 20), Pay(1, 30) + "," + Pay(3, 55.5m)),
             Sale(5, 1, "09:00:00", Item("A1", 1, 85.5m, 1, 20), Pay(1, 85.5m)).Replace("2026-12-09", "2026-12-08")) + "]}";
 
         public static AppConfig Configure(StandIn sql, StandIn syveza, SalesTransferMethod method)
@@ -48,7 +48,7 @@ INSERT INTO CARI_HESAPLAR (cari_kod, cari_unvan1, cari_lastup_date) VALUES ('120
             {
                 Pos312StoreId = 1001, StoreName = "Merkez", MikroDepoNo = 1, SorumlulukMerkeziKodu = "SM01", ProjeKodu = "PRJ01",
                 SatisEvrakSeri = "SAT", IadeEvrakSeri = "IAD", TahsilatEvrakSeri = "TAH",
-                SatisCariKod = "120.0001", IadeCariKod = "120.0001", TahsilatCariKod = "120.0001",
+                SatisCariKod = "120.0001", IadeCariKod = "120.0001", TahsilatCariKod = "120.0003",
             });
             config.Mapping.PaymentTypeMapping.Add(new PaymentMapping { Pos312PaymentId = 1, Pos312PaymentName = "NAKİT", MikroPaymentType = "NAKIT", MikroPaymentCode = "K01" });
             config.Mapping.PaymentTypeMapping.Add(new PaymentMapping { Pos312PaymentId = 2, Pos312PaymentName = "KART", MikroPaymentType = "KREDI_KARTI", MikroPaymentCode = "B01" });
@@ -96,13 +96,14 @@ INSERT INTO CARI_HESAPLAR (cari_kod, cari_unvan1, cari_lastup_date) VALUES ('120
             Assert.Equal((4, 0), (result.SuccessCount, result.ErrorCount));
             Assert.Equal(new[]
             {
-                "1 TAH 1 0 1 0 120.0001 4 K01 411",      // cash net of change
-                "1 TAH 2 0 1 0 120.0001 2 B01 480",      // card to the bank
+                "1 TAH 1 0 1 0 120.0003 4 K01 411",      // cash net of change, to the store's Tahsilat cari
+                "1 TAH 2 0 1 0 120.0003 2 B01 480",      // card to the bank
+                "1 TAH 3 0 1 0 120.0002 4 K01 30",       // open account's cash part credits the open-account cari
                 "63 IAD 1 0 1 1 120.0001 0  85.5",       // return invoice: credit
                 "63 SAT 1 0 0 0 120.0001 0  411",
                 "63 SAT 2 0 0 0 120.0001 0  480",
-                "63 SAT 3 0 0 0 120.0002 0  85.5",       // open account: to the mapping's cari, no receipt
-                "64 TAH 1 0 0 0 120.0001 4 K01 85.5",    // return: payment receipt
+                "63 SAT 3 0 0 0 120.0002 0  85.5",       // open account: to the mapping's cari
+                "64 TAH 1 0 0 0 120.0003 4 K01 85.5",    // return: payment receipt
             }, Rows(Documents));
             Assert.Equal(new[]
             {
@@ -127,12 +128,13 @@ INSERT INTO CARI_HESAPLAR (cari_kod, cari_unvan1, cari_lastup_date) VALUES ('120
             Assert.Equal((4, 0), (result.SuccessCount, result.ErrorCount));
             Assert.Equal(new[]
             {
-                "1 TAH 1 0 1 0 120.0001 4 K01 411",
-                "1 TAH 1 1 1 0 120.0001 2 B01 480",
+                "1 TAH 1 0 1 0 120.0003 4 K01 411",
+                "1 TAH 1 1 1 0 120.0003 2 B01 480",
+                "1 TAH 2 0 1 0 120.0002 4 K01 30",
                 "63 IAD 1 0 1 1 120.0001 0  85.5",
                 "63 SAT 1 0 0 0 120.0001 0  891",
                 "63 SAT 2 0 0 0 120.0002 0  85.5",
-                "64 TAH 1 0 0 0 120.0001 4 K01 85.5",
+                "64 TAH 1 0 0 0 120.0003 4 K01 85.5",
             }, Rows(Documents));
             Assert.Equal(new[]
             {

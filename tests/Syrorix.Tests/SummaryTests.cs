@@ -38,7 +38,7 @@ namespace Syrorix.Tests
                 using (var form = new FrmTransferSummary(config.MikroERP, SalesTests.Day))
                 {
                     form.Show();
-                    Assert.Equal(new[] { "1001 - Merkez", "3", "976,50", "1", "85,50", "1", "85,50", "2", "891,00", "1", "85,50", "891,00" },
+                    Assert.Equal(new[] { "1001 - Merkez", "3", "976,50", "1", "85,50", "1", "85,50", "3", "921,00", "1", "85,50", "891,00" },
                         Assert.Single(Cells(form, "dgvMagazalar")));
                     Assert.Equal(new[] { new[] { "1", "A2", "Çay", "3,00", "720,00" }, new[] { "2", "A1", "Türk Kahvesi", "3,00", "256,50" } },
                         Cells(form, "dgvUrunler"));
