@@ -59,6 +59,15 @@ INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, ca
                 Type("txtMikroUsername", "sa");
                 Type("txtMikroPassword", "gizli");
                 test.Invoke(wizard, null);
+                Assert.Equal('*', ((TextBox)wizard.Controls.Find("txtMikroPassword", true)[0]).PasswordChar);
+
+                // A click on a later tab's header does not skip the steps; İleri moves one step
+                wizard.Show();
+                var tabs = (TabControl)wizard.Controls.Find("tabControl", true)[0];
+                tabs.SelectedIndex = 3;
+                Assert.Equal(0, tabs.SelectedIndex);
+                ((Button)wizard.Controls.Find("btnNext", true)[0]).PerformClick();
+                Assert.Equal(1, tabs.SelectedIndex);
 
                 Type("txtMikroPassword", "yanlis");
                 var refused = Assert.Throws<TargetInvocationException>(() => test.Invoke(wizard, null));

@@ -55,6 +55,7 @@ namespace Syrorix.Forms
 
         private bool _pos312Tested = false;
         private bool _mikroTested = false;
+        private int _izinliSekme = 0; // İleri/Geri butonlarının açtığı sekme
 
         private System.ComponentModel.IContainer components = null;
 
@@ -187,7 +188,8 @@ Devam etmek için ""İleri"" butonuna basınız.";
         private void TabControl_Selecting(object sender, TabControlCancelEventArgs e)
         {
             // Kullanıcı sekmeleri atlayamaz, sadece sırayla ilerleyebilir
-            if (tabControl.SelectedIndex != e.TabPageIndex)
+            // (Selecting sırasında SelectedIndex zaten hedef sekmeyi gösterir)
+            if (e.TabPageIndex != _izinliSekme)
             {
                 e.Cancel = true;
             }
@@ -201,7 +203,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
             switch (currentTab)
             {
                 case 0: // Hoş Geldiniz -> Syveza
-                    tabControl.SelectedIndex = 1;
+                    tabControl.SelectedIndex = _izinliSekme = 1;
                     btnPrevious.Enabled = true;
                     UpdateSubtitle("Syveza REST API bağlantı bilgilerini giriniz.");
                     break;
@@ -214,7 +216,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
                         return;
                     }
                     SavePos312Config();
-                    tabControl.SelectedIndex = 2;
+                    tabControl.SelectedIndex = _izinliSekme = 2;
                     UpdateSubtitle("Mikro ERP SQL Server bağlantı bilgilerini giriniz.");
                     break;
 
@@ -226,7 +228,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
                         return;
                     }
                     SaveMikroConfig();
-                    tabControl.SelectedIndex = 3;
+                    tabControl.SelectedIndex = _izinliSekme = 3;
                     UpdateSubtitle("Kurulum tamamlandı!");
                     btnNext.Text = "Tamamla";
                     break;
@@ -242,7 +244,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
             int currentTab = tabControl.SelectedIndex;
             if (currentTab > 0)
             {
-                tabControl.SelectedIndex = currentTab - 1;
+                tabControl.SelectedIndex = _izinliSekme = currentTab - 1;
 
                 // Subtitle'ı güncelle
                 if (currentTab == 1)
@@ -800,6 +802,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
             // 
             this.txtMikroPassword.Location = new Point(180, 263);
             this.txtMikroPassword.Name = "txtMikroPassword";
+            this.txtMikroPassword.PasswordChar = '*';
             this.txtMikroPassword.Size = new Size(100, 20);
             this.txtMikroPassword.TabIndex = 15;
             // 
