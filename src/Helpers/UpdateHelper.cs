@@ -67,15 +67,21 @@ namespace Syrorix.Helpers
                     File.Delete(eskiExe);
                 File.Move(exeYolu, eskiExe);
 
-                foreach (string dosya in Directory.GetFiles(acilanKlasor, "*", SearchOption.AllDirectories))
+                try
                 {
-                    string hedef = Path.Combine(programKlasoru, dosya.Substring(acilanKlasor.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(hedef));
-                    File.Copy(dosya, hedef, true);
+                    foreach (string dosya in Directory.GetFiles(acilanKlasor, "*", SearchOption.AllDirectories))
+                    {
+                        string hedef = Path.Combine(programKlasoru, dosya.Substring(acilanKlasor.Length + 1));
+                        Directory.CreateDirectory(Path.GetDirectoryName(hedef));
+                        File.Copy(dosya, hedef, true);
+                    }
                 }
-
-                if (!File.Exists(exeYolu))
-                    File.Move(eskiExe, exeYolu);
+                finally
+                {
+                    // Kopyalama yarıda kalsa da program klasörü exe'siz kalmasın
+                    if (!File.Exists(exeYolu))
+                        File.Move(eskiExe, exeYolu);
+                }
 
                 Logger.Info($"Güncelleme dosyaları kopyalandı: {programKlasoru}");
             }

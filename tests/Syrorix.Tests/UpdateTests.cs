@@ -14,6 +14,36 @@ namespace Syrorix.Tests
 {
     public class UpdateTests
     {
+        /// <summary>Serves the zip once on a free loopback port and updates <paramref name="exe"/>'s folder from it.</summary>
+        private static void UpdateFrom(string zip, string exe)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add($"http://127.0.0.1:{port}/");
+                server.Start();
+                var serve = Task.Run(() =>
+                {
+                    var context = server.GetContext();
+                    var bytes = File.ReadAllBytes(zip);
+                    context.Response.ContentLength64 = bytes.Length;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                });
+                try
+                {
+                    UpdateHelper.DosyalariGuncelle($"http://127.0.0.1:{port}/paket.zip", exe);
+                }
+                finally
+                {
+                    serve.Wait();
+                }
+            }
+        }
+
         [Fact]
         public void Update_DownloadsThePackage_AndReplacesTheProgramsFiles()
         {
@@ -31,31 +61,31 @@ namespace Syrorix.Tests
                 using (var w = new StreamWriter(archive.CreateEntry("lib/Ek.dll").Open())) w.Write("ek");
             }
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            using (var server = new HttpListener())
-            {
-                server.Prefixes.Add($"http://127.0.0.1:{port}/");
-                server.Start();
-                var serve = Task.Run(() =>
-                {
-                    var context = server.GetContext();
-                    var bytes = File.ReadAllBytes(zip);
-                    context.Response.ContentLength64 = bytes.Length;
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                });
-
-                UpdateHelper.DosyalariGuncelle($"http://127.0.0.1:{port}/paket.zip", exe);
-                serve.Wait();
-            }
+            UpdateFrom(zip, exe);
 
             Assert.Equal("yeni", File.ReadAllText(exe));
             Assert.Equal("eski", File.ReadAllText(exe + ".old"));
             Assert.Equal("ek", File.ReadAllText(Path.Combine(program, "lib", "Ek.dll")));
             Assert.Equal("{}", File.ReadAllText(Path.Combine(program, "config.json")));
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void Update_ThatFailsToCopyAFile_LeavesTheProgramsExeInPlace()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "syrorix-update-" + Guid.NewGuid().ToString("N"));
+            string program = Path.Combine(root, "program");
+            Directory.CreateDirectory(program);
+            File.WriteAllText(Path.Combine(program, "lib"), ""); // a file where the package has a folder: the copy fails
+            string exe = Path.Combine(program, "Syrorix.exe");
+            File.WriteAllText(exe, "eski");
+            string zip = Path.Combine(root, "paket.zip");
+            using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+                using (var w = new StreamWriter(archive.CreateEntry("lib/Ek.dll").Open())) w.Write("ek");
+
+            Assert.ThrowsAny<IOException>(() => UpdateFrom(zip, exe));
+
+            Assert.Equal("eski", File.ReadAllText(exe));
             Directory.Delete(root, true);
         }
 
