@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Syrorix.Forms;
 using Syrorix.Helpers;
@@ -10,6 +14,25 @@ using Xunit;
 
 namespace Syrorix.Tests
 {
+    /// <summary>Runs await continuations on the test's thread, in the loop that pumps its window messages.</summary>
+    public sealed class PumpedContext : SynchronizationContext
+    {
+        private readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
+
+        public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue(() => d(state));
+
+        public void PumpUntil(Func<bool> done)
+        {
+            ThreadPool.SetMinThreads(32, 32); // forms of earlier tests may still hold pool threads in their Invoke calls
+            for (var watch = Stopwatch.StartNew(); !done() && watch.Elapsed.TotalSeconds < 20;)
+            {
+                Application.DoEvents();
+                while (_posted.TryDequeue(out var continuation))
+                    continuation();
+            }
+        }
+    }
+
     public class PickerTests : IDisposable
     {
         private const string Data = @"
@@ -41,7 +64,7 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
         private string[] Choose<TPicker>(string handler, int row, params object[] args) where TPicker : Form
         {
             string[] listed = null;
-            var timer = new Timer { Interval = 50 };
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 var picker = Application.OpenForms.OfType<TPicker>().FirstOrDefault();
@@ -62,6 +85,25 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
 
         private string Label(string name) => _main.Controls.Find(name, true)[0].Text;
 
+        /// <summary>Runs <paramref name="action"/>, answering each message box it opens with Yes (or its only button); returns their titles.</summary>
+        private static List<string> AnsweringYes(Action action)
+        {
+            var titles = new List<string>();
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                {
+                    titles.Add(box.Text);
+                    box.DialogResult = DialogResult.Yes;
+                }
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Dispose(); }
+            return titles;
+        }
+
         [Fact]
         public void CariPicker_ListsCariKartlar_AndTheChoiceLandsInTheLabel()
         {
@@ -80,6 +122,58 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
             Assert.Equal(new[] { "C01 - Çek Kasası", "C02 - Şube Çek Kasası" }, listed);
             Assert.Equal(("C02", "Şube Çek Kasası"), (FrmMikroKasaKartlar.SelectedKasaKod, FrmMikroKasaKartlar.SelectedKasaIsim));
             Assert.Equal("Seçilen: C02 - Şube Çek Kasası (Çek Kasası)", Label("lblSelectedKasa"));
+        }
+
+        [Fact]
+        public void MappingSettings_KeepUnsavedPaymentEdits_WhenThePaymentTypesAreFetched()
+        {
+            using (var syveza = StandIn.Syveza(@"{""payments"": [{""id"": 1, ""type"": 1, ""name"": ""NAKİT""}, {""id"": 2, ""type"": 2, ""name"": ""KART""}]}"))
+            {
+                var config = ConfigManager.Current;
+                config.Syveza = syveza.SyvezaConfig();
+                config.Mapping.PaymentTypeMapping.Add(new PaymentMapping { Pos312PaymentId = 1, Pos312PaymentName = "NAKİT", MikroPaymentType = "NAKIT", MikroPaymentCode = "K01" });
+                ConfigManager.Update(config);
+                var context = SynchronizationContext.Current;
+                var pumped = new PumpedContext();
+                using (var form = new FrmMappingSettings())
+                {
+                    form.Show();
+                    var grid = (DataGridView)form.Controls.Find("dgvPaymentMapping", true)[0];
+                    grid.Rows[0].Cells["colMikroPaymentCode"].Value = "C01"; // not saved
+
+                    var fetch = (Button)form.Controls.Find("btnGetPaymentTypes", true)[0];
+                    var titles = AnsweringYes(() =>
+                    {
+                        SynchronizationContext.SetSynchronizationContext(pumped);
+                        typeof(FrmMappingSettings).GetMethod("btnGetPaymentTypes_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                            .Invoke(form, new object[] { null, EventArgs.Empty });
+                        SynchronizationContext.SetSynchronizationContext(context);
+                        pumped.PumpUntil(() => fetch.Enabled);
+                    });
+
+                    Assert.Equal(new[] { "Ödeme Türleri Güncelleme Onayı", "Başarılı" }, titles);
+                    Assert.Equal(new[] { "1 NAKIT C01", "2 NAKIT " }, grid.Rows.Cast<DataGridViewRow>()
+                        .Select(r => $"{r.Cells["colPaymentId"].Value} {r.Cells["colMikroPaymentType"].Value} {r.Cells["colMikroPaymentCode"].Value}"));
+                }
+            }
+        }
+
+        [Fact]
+        public void MappingSettings_OpenedWhenMikroCannotBeRead_CannotSaveOverTheStoredMappings()
+        {
+            var config = ConfigManager.Current;
+            config.MikroERP.Password = "yanlis"; // Mikro refuses the login
+            config.Mapping.StoreToDepo.Add(new StoreMapping { Pos312StoreId = 1001, StoreName = "Merkez", MikroDepoNo = 1 });
+            ConfigManager.Update(config);
+
+            using (var form = new FrmMappingSettings())
+            {
+                Assert.Equal(new[] { "Hata", "Hata" }, AnsweringYes(form.Show));
+                var save = (Button)form.Controls.Find("btnSave", true)[0];
+                Assert.False(save.Enabled);
+                save.PerformClick();
+            }
+            Assert.Equal("Merkez", Assert.Single(ConfigManager.Load().Mapping.StoreToDepo).StoreName);
         }
 
         [Fact]

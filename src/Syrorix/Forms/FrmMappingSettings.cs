@@ -169,6 +169,9 @@ namespace Syrorix.Forms
                 MessageBox.Show($"Form yüklenirken hata oluştu!\n\n{ex.Message}", "Hata",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Logger.Error("Mapping Settings form load hatası", ex);
+
+                // Eksik yüklenen (boş) grid'ler kayıtlı eşleştirmelerin üzerine yazılmasın
+                btnSave.Enabled = false;
             }
         }
 
@@ -969,6 +972,8 @@ namespace Syrorix.Forms
                                 Pos312PaymentId = Convert.ToInt32(row.Cells["colPaymentId"].Value ?? 0),
                                 Pos312PaymentName = row.Cells["colPaymentName"].Value?.ToString() ?? "",
                                 MikroPaymentType = row.Cells["colMikroPaymentType"].Value?.ToString() ?? "",
+                                MikroPaymentCode = row.Cells["colMikroPaymentCode"].Value?.ToString() ?? "",
+                                MikroPaymentName = row.Cells["colMikroPaymentName"].Value?.ToString() ?? "",
                                 Aktif = Convert.ToBoolean(row.Cells["colPaymentActive"].Value ?? false)
                             });
                         }
@@ -1048,8 +1053,8 @@ namespace Syrorix.Forms
                             return;
                         }
 
-                        // Grid'i güncelle
-                        LoadPaymentMappings();
+                        // Grid'i güncelle (grid'deki kaydedilmemiş eşleştirmeler korunur)
+                        LoadPaymentMappings(currentMappings);
 
                         Logger.Info($"Ödeme türleri güncellendi: {toKeep.Count} korundu, {toAdd.Count} eklendi, {toRemove.Count} çıkarıldı");
                         MessageBox.Show(
@@ -1115,7 +1120,7 @@ namespace Syrorix.Forms
             Logger.Info($"{savedMappings.Count} ödeme türü eşleştirmesi grid'e yüklendi");
         }
 
-        private void LoadPaymentMappings()
+        private void LoadPaymentMappings(List<PaymentMapping> savedMappings)
         {
             if (_pos312Payments == null || _pos312Payments.Count == 0)
             {
@@ -1126,12 +1131,9 @@ namespace Syrorix.Forms
             // Grid'i temizle
             dgvPaymentMapping.Rows.Clear();
 
-            // Config'ten kaydedilmiş eşleştirmeleri al
-            var savedMappings = ConfigManager.Current.Mapping.PaymentTypeMapping ?? new List<PaymentMapping>();
+            Logger.Info($"Syveza'den gelen {_pos312Payments.Count} ödeme türü ile grid'deki {savedMappings.Count} eşleştirme birleştiriliyor...");
 
-            Logger.Info($"Syveza'den gelen {_pos312Payments.Count} ödeme türü ile config'teki {savedMappings.Count} eşleştirme birleştiriliyor...");
-
-            // Syveza payment'lardan hareket et, config'ten eşleşenleri doldur
+            // Syveza payment'lardan hareket et, grid'de eşleşenleri doldur
             foreach (var payment in _pos312Payments)
             {
                 int rowIndex = dgvPaymentMapping.Rows.Add();
@@ -1142,7 +1144,7 @@ namespace Syrorix.Forms
                 row.Cells["colPaymentType"].Value = payment.type;
                 row.Cells["colPaymentName"].Value = payment.name;
 
-                // Config'te bu ödeme türü için eşleştirme var mı?
+                // Grid'de bu ödeme türü için eşleştirme var mı?
                 var savedMapping = savedMappings.FirstOrDefault(m => m.Pos312PaymentId == payment.id);
 
                 if (savedMapping != null)
