@@ -7,10 +7,11 @@ SqlClient uses (PRELOGIN without encryption, LOGIN7, SQL batches, sp_executesql 
 transaction requests), checks the login's user and password, and hands each statement on to
 SQLite, in a database built from mikro_schema.sql plus an optional .sql data file.
 T-SQL that SQLite lacks is rewritten: WITH (NOLOCK), SELECT TOP n, dbo.fn_VergiYuzde(x),
-string '+', ISNULL, GETDATE().
+string '+', ISNULL, GETDATE(). Date strings are read as SQL Server reads them into datetime: ISO 8601
+('2026-12-09T10:15:00') always, 'yyyy-mm-dd ...' as year-day-month under a Turkish login (--language).
 
     python3 stubs/mikro_sqlserver.py --port 14330 --database MikroDB_V17_DEMO \
-        --user sa --password mikro [--data stubs/sample-mikro.sql]
+        --user sa --password mikro [--data stubs/sample-mikro.sql] [--language Turkish]
 """
 import argparse
 import datetime
@@ -88,10 +89,23 @@ sqlite3.register_converter("DATETIME", _datetime)
 NOLOCK = re.compile(r"\bWITH\s*\(\s*NOLOCK\s*\)", re.I)
 TOP = re.compile(r"^(\s*SELECT\s+)TOP\s*\(?\s*(\d+)\s*\)?", re.I)
 STRING_PLUS = re.compile(r"'\s*\+|\+\s*(?=')")
+YMD = re.compile(r"'(\d{4})-(\d\d)-(\d\d)((?: \d\d:\d\d:\d\d(?:\.\d{1,3})?)?)'")
+ISO_T = re.compile(r"'(\d{4}-\d\d-\d\d)T(\d\d:\d\d:\d\d(?:\.\d{1,3})?)'")
 
 
-def rewrite(sql):
+def year_day_month(match):
+    """'yyyy-mm-dd' under a day-month date order (Turkish): the middle part is the day."""
+    year, day, month, time = match.groups()
+    if not 1 <= int(month) <= 12:
+        raise ValueError("The conversion of a varchar data type to a datetime data type resulted in an out-of-range value.")
+    return "'%s-%s-%s%s'" % (year, month, day, time)
+
+
+def rewrite(sql, day_month=False):
     """T-SQL -> SQLite, for the statements Syrorix sends."""
+    if day_month:
+        sql = YMD.sub(year_day_month, sql)
+    sql = ISO_T.sub(r"'\1 \2'", sql)
     sql = NOLOCK.sub("", sql)
     sql = re.sub(r"\bdbo\.", "", sql, flags=re.I)
     sql = re.sub(r"\bISNULL\s*\(", "IFNULL(", sql, flags=re.I)
@@ -426,7 +440,7 @@ class TdsHandler(socketserver.BaseRequestHandler):
         size = str(self.server.packet_size)
         reply = (envchange(1, b_varchar(self.server.database), b_varchar("master"))
                  + envchange(7, bytes([5]) + COLLATION, b"\x00")
-                 + envchange(2, b_varchar("us_english"), b_varchar(""))
+                 + envchange(2, b_varchar(self.server.language), b_varchar(""))
                  + bytes([0xAD]) + struct.pack("<H", len(ack_body)) + ack_body
                  + envchange(4, b_varchar(size), b_varchar(size))
                  + done(DONE, 0))
@@ -458,7 +472,7 @@ class TdsHandler(socketserver.BaseRequestHandler):
                 out += done(token, more)
                 continue
             try:
-                cursor = self.conn.execute(rewrite(statement), params)
+                cursor = self.conn.execute(rewrite(statement, self.server.language == "Turkish"), params)
                 rows = cursor.fetchall()
                 description, changes = cursor.description, cursor.rowcount
             except (sqlite3.Error, ValueError, OverflowError) as ex:
@@ -489,6 +503,8 @@ def main():
     parser.add_argument("--user", default="sa")
     parser.add_argument("--password", default="mikro")
     parser.add_argument("--data", help=".sql file with the data to load after the schema")
+    parser.add_argument("--language", default="us_english", choices=["us_english", "Turkish"],
+                        help="the login's language: Turkish reads 'yyyy-mm-dd' date strings day-month")
     args = parser.parse_args()
 
     workdir = tempfile.mkdtemp(prefix="mikro-stub-")
@@ -506,6 +522,7 @@ def main():
     server = Server(("127.0.0.1", args.port), TdsHandler)
     server.db_path, server.database = db_path, args.database
     server.user, server.password = args.user, args.password
+    server.language = args.language
     server.packet_size = 4096
     print("Mikro SQL Server stand-in: 127.0.0.1,%d database %s" % (args.port, args.database), flush=True)
     try:

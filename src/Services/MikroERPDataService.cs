@@ -260,7 +260,7 @@ namespace Syrorix.Services
                 FROM STOK_HAREKETLERI H WITH (NOLOCK)
                 LEFT JOIN STOKLAR S WITH (NOLOCK) ON S.sto_kod = H.sth_stok_kod
                 WHERE H.sth_evraktip = {STH_EVRAK_CIKIS_FATURASI} AND H.sth_normal_iade = {NORMAL}
-                  AND H.sth_tarih >= '{date.Date:yyyy-MM-dd HH:mm:ss.fff}' AND H.sth_tarih < '{date.Date.AddDays(1):yyyy-MM-dd HH:mm:ss.fff}'
+                  AND H.sth_tarih >= '{date.Date:yyyy-MM-ddTHH:mm:ss.fff}' AND H.sth_tarih < '{date.Date.AddDays(1):yyyy-MM-ddTHH:mm:ss.fff}'
                 GROUP BY H.sth_stok_kod, S.sto_isim
                 ORDER BY SUM(H.sth_tutar + H.sth_vergi) DESC, H.sth_stok_kod");
 

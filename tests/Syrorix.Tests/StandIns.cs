@@ -57,8 +57,8 @@ namespace Syrorix.Tests
                 throw new InvalidOperationException(script + " did not start");
         }
 
-        public static StandIn Mikro(string data) =>
-            new StandIn("mikro_sqlserver.py", "--database MIKRO_TEST --user sa --password gizli", "mikro.sql", data);
+        public static StandIn Mikro(string data, string language = "us_english") =>
+            new StandIn("mikro_sqlserver.py", "--database MIKRO_TEST --user sa --password gizli --language " + language, "mikro.sql", data);
 
         public static StandIn Syveza(string json) =>
             new StandIn("syveza_api.py", "--user syrorix --password gizli", "syveza.json", json);

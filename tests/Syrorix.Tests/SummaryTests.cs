@@ -13,7 +13,7 @@ namespace Syrorix.Tests
 {
     public class SummaryTests : IDisposable
     {
-        private readonly StandIn _sql = StandIn.Mikro(SalesTests.MikroData);
+        private readonly StandIn _sql = StandIn.Mikro(SalesTests.MikroData, "Turkish"); // day-month date strings
         private readonly StandIn _syveza = StandIn.Syveza(SalesTests.SyvezaDay);
 
         public void Dispose()
