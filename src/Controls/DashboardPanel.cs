@@ -39,18 +39,18 @@ namespace Syrorix.Controls
             RefreshDashboard();
         }
 
-        public async void RefreshDashboard()
+        public async System.Threading.Tasks.Task RefreshDashboard()
         {
-            // Arka planda çalıştır
-            await System.Threading.Tasks.Task.Run(() =>
+            // Arka planda çalıştır (hata, panel kapandıktan sonraki Invoke dahil, dönen Task'ta kalır)
+            await System.Threading.Tasks.Task.Run(async () =>
             {
-                LoadDashboardStats();
-                CheckConnectionStatus();
+                await LoadDashboardStats();
+                await CheckConnectionStatus();
                 LoadLastSyncInfo();
             });
         }
 
-        private async void LoadDashboardStats()
+        private async System.Threading.Tasks.Task LoadDashboardStats()
         {
             try
             {
@@ -119,7 +119,7 @@ namespace Syrorix.Controls
             }
         }
 
-        private async void CheckConnectionStatus()
+        private async System.Threading.Tasks.Task CheckConnectionStatus()
         {
             try
             {

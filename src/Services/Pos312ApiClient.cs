@@ -253,6 +253,13 @@ namespace Syrorix.Services
                     return Pos312Response<bool>.SuccessResult(true, "İşlem başarılı");
                 }
 
+                // 401: token geçersiz, bir sonraki çağrıda yeniden login olunsun
+                if (httpResponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                {
+                    _authToken = null;
+                    _httpClient.DefaultRequestHeaders.Remove("Authorization");
+                }
+
                 Helpers.Logger.Warning($"SetStocks (JSON): HTTP {(int)httpResponse.StatusCode} - {httpResponse.ReasonPhrase}");
                 return Pos312Response<bool>.ErrorResult(
                     $"HTTP {(int)httpResponse.StatusCode}: {httpResponse.ReasonPhrase}",
@@ -688,6 +695,13 @@ namespace Syrorix.Services
                 }
                 else
                 {
+                    // 401: token geçersiz, bir sonraki çağrıda yeniden login olunsun
+                    if (httpResponse.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                    {
+                        _authToken = null;
+                        _httpClient.DefaultRequestHeaders.Remove("Authorization");
+                    }
+
                     return Pos312Response<bool>.ErrorResult(
                         $"HTTP {(int)httpResponse.StatusCode}: {httpResponse.ReasonPhrase}",
                         (int)httpResponse.StatusCode);

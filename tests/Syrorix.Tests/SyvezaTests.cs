@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using Syrorix.Controls;
 using Syrorix.Helpers;
 using Syrorix.Models.Configuration;
+using Syrorix.Models.Syveza;
 using Syrorix.Services;
 using Syrorix.Services.Sync;
 using Xunit;
@@ -30,7 +34,8 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
         private const string SyvezaData = @"{""departments"": [
             {""id"": 1, ""name"": ""KDV %20"", ""taxValue"": 20}, {""id"": 2, ""name"": ""KDV %10"", ""taxValue"": 10}]}";
 
-        private readonly StandIn _sql = StandIn.Mikro(MikroData);
+        // A Turkish login reads 'yyyy-mm-dd' date strings day-month, as Mikro's SQL Server often does
+        private readonly StandIn _sql = StandIn.Mikro(MikroData, "Turkish");
         private readonly StandIn _syveza = StandIn.Syveza(SyvezaData);
         private readonly List<string> _log = new List<string>();
 
@@ -79,11 +84,29 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
 
             var again = await new CustomerSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None);
             Assert.Equal(0, again.TotalProcessed);
+
+            // A card that fails before a later one goes through: the mark stays before it, the next run tries it again
+            using (var service = new MikroERPDataService(_sql.MikroConfig()))
+                service.ExecuteQuery(@"INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_lastup_date) VALUES
+                    ('bozuk', '120.0003', 'Bozuk Guid', '2026-12-05T10:00:00'), ('6f1c7c52-0d3e-4a8e-9a55-0b9a1d2c3e04', '120.0004', 'Ak Market', '2026-12-06T10:00:00')");
+            var partly = await new CustomerSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None);
+            Assert.Equal((1, 1), (partly.SuccessCount, partly.ErrorCount));
+            Assert.Equal(new DateTime(2026, 12, 2, 10, 0, 0, 250), ConfigManager.Load().Sync.LastCariSync);
+            Assert.Equal(2, (await new CustomerSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None)).TotalProcessed);
         }
 
         [Fact]
         public async Task StockSync_SendsPricedCardsWithBarcodesPricesAndDepartment_AndSavesLastStockSync()
         {
+            // Syveza goes away as the batch is sent: the mark is not saved, the next run sends the cards again
+            var gone = StandIn.Syveza(SyvezaData);
+            ConfigManager.Current.Syveza = gone.SyvezaConfig();
+            var failed = await new StockSyncService(ConfigManager.Current, line => { if (line.StartsWith("📦 BATCH 1/")) gone.Dispose(); }, null, null)
+                .SyncAsync(CancellationToken.None);
+            Assert.Equal((0, 3), (failed.SuccessCount, failed.ErrorCount));
+            Assert.Null(ConfigManager.Load().Sync.LastStockSync);
+            ConfigManager.Current.Syveza = _syveza.SyvezaConfig();
+
             var result = await new StockSyncService(ConfigManager.Current, AppendDebug, null, null).SyncAsync(CancellationToken.None);
 
             Assert.Equal(2, result.SuccessCount);
@@ -101,6 +124,56 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
                 Assert.Equal(2, Assert.Single((await client.GetStockAsync("A2")).Data.stockDepartments).departmentId);
                 Assert.Null((await client.GetStockAsync("A3")).Data);
                 Assert.Equal(2, (await client.GetStocksAsync(0, 10, "")).Data.Count);
+            }
+        }
+
+        [Fact]
+        public void StockPages_GoOnAfterTheLastCodeOfAPageAmongCardsOfTheSameTime()
+        {
+            using (var service = new MikroERPDataService(_sql.MikroConfig()))
+            {
+                service.ExecuteQuery(@"UPDATE STOKLAR SET sto_lastup_date = '2026-12-01T09:00:00.000'");
+                string query = new StockSyncService(ConfigManager.Current, AppendDebug, null, null)
+                    .MikroStokKartQuery(false, new DateTime(2026, 12, 1, 9, 0, 0), "A1");
+                Assert.Equal(new[] { "A2", "A3" }, service.ExecuteQuery(query).Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Kod"]));
+            }
+        }
+
+        [Fact]
+        public async Task WriteCalls_LogInAgain_AfterTheTokenIsRefused()
+        {
+            var token = typeof(Pos312ApiClient).GetField("_authToken", BindingFlags.NonPublic | BindingFlags.Instance);
+            var customer = new Pos312Customer { Id = Guid.NewGuid(), Name = "Ak Market", CustomerCode = "120.0004" };
+            var writeCalls = new Func<Pos312ApiClient, Task<Pos312Response<bool>>>[] { c => c.AddCustomerAsync(customer), c => c.SetStocksAsync("[]") };
+            foreach (var call in writeCalls)
+                using (var client = new Pos312ApiClient(_syveza.SyvezaConfig()))
+                {
+                    token.SetValue(client, "suresi-dolmus"); // a token that Syveza no longer accepts
+                    Assert.Equal(401, (await call(client)).ErrorCode);
+                    Assert.True((await call(client)).Success);
+                }
+        }
+
+        [Fact]
+        public void Dashboard_ShowsCountsAndConnections_OnceItsRefreshEnds()
+        {
+            using (var form = new Form())
+            {
+                var panel = new DashboardPanel();
+                form.Controls.Add(panel);
+                form.Show();
+                var context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null); // the refresh ends on the pool; its Invoke calls come here
+                var refresh = panel.RefreshDashboard();
+                SynchronizationContext.SetSynchronizationContext(context);
+                for (var watch = System.Diagnostics.Stopwatch.StartNew(); !refresh.IsCompleted && watch.Elapsed.TotalSeconds < 20;)
+                    Application.DoEvents();
+
+                string Label(string name) => panel.Controls.Find(name, true)[0].Text;
+                Assert.True(refresh.IsCompleted);
+                Assert.Equal(("4", "2", "0"), (Label("lblStokCount"), Label("lblCariCount"), Label("lblSatisCount")));
+                Assert.Equal("• MikroERP SQL: ?? Bağlı (MIKRO_TEST)", Label("lblMikroERPStatus"));
+                Assert.Equal("• Syveza API:   ?? Bağlı", Label("lblPos312Status"));
             }
         }
 

@@ -50,7 +50,7 @@ namespace Syrorix.Services.Sync
                         cari_lastup_date AS GuncellenmeTarihi
                     FROM CARI_HESAPLAR WITH (NOLOCK)
                     WHERE cari_Guid IS NOT NULL
-                      {(lastSync.HasValue ? $"AND cari_lastup_date > '{lastSync.Value:yyyy-MM-dd HH:mm:ss.fff}'" : "")}
+                      {(lastSync.HasValue ? $"AND cari_lastup_date > '{lastSync.Value:yyyy-MM-ddTHH:mm:ss.fff}'" : "")}
                     ORDER BY cari_lastup_date ASC";
 
                 var customers = mikroService.ExecuteQuery(query);
@@ -178,8 +178,8 @@ namespace Syrorix.Services.Sync
                                 AppendDebug($"  ? {result.TotalProcessed}. {kod} - HATA: {addResult.Message}");
                             }
 
-                            // Max tarih güncelle
-                            if (updateDate > (result.LastUpdateDate ?? DateTime.MinValue))
+                            // Max tarih güncelle: hatalı bir carinin tarihini geçmesin (sonraki aktarımda yeniden gönderilsin)
+                            if (result.ErrorCount == 0 && updateDate > (result.LastUpdateDate ?? DateTime.MinValue))
                                 result.LastUpdateDate = updateDate;
 
                             // Rate limit

@@ -30,7 +30,7 @@ namespace Syrorix.Services.Sync
         /// <summary>
         /// Mikro v16/v17 Stok Kartı Query
         /// </summary>
-        public string MikroStokKartQuery(bool isCount, DateTime? lastSync)
+        public string MikroStokKartQuery(bool isCount, DateTime? lastSync, string lastKod = null)
         {
             string query = "";
 
@@ -43,7 +43,7 @@ namespace Syrorix.Services.Sync
                             SELECT sfiyat_stokkod FROM STOK_SATIS_FIYAT_LISTELERI WITH (NOLOCK) 
                             WHERE sfiyat_listesirano = 1
                         )
-                        " + (lastSync.HasValue ? $"AND sto_lastup_date > '{lastSync.Value:yyyy-MM-dd HH:mm:ss}'" : "") + @"
+                        " + (lastSync.HasValue ? $"AND sto_lastup_date > '{lastSync.Value:yyyy-MM-ddTHH:mm:ss.fff}'" : "") + @"
                         ";
             }
             else
@@ -66,8 +66,9 @@ namespace Syrorix.Services.Sync
                             SELECT sfiyat_stokkod FROM STOK_SATIS_FIYAT_LISTELERI WITH (NOLOCK) 
                             WHERE sfiyat_listesirano = 1
                         )
-                        " + (lastSync.HasValue ? $"AND sto_lastup_date > '{lastSync.Value:yyyy-MM-dd HH:mm:ss}'" : "") + @"
-                        ORDER BY sto_lastup_date ASC";
+                        " + (lastSync.HasValue ? $"AND (sto_lastup_date > '{lastSync.Value:yyyy-MM-ddTHH:mm:ss.fff}'" +
+                            (lastKod != null ? $" OR (sto_lastup_date = '{lastSync.Value:yyyy-MM-ddTHH:mm:ss.fff}' AND sto_kod > '{lastKod.Replace("'", "''")}')" : "") + ")" : "") + @"
+                        ORDER BY sto_lastup_date ASC, sto_kod ASC";
             }
 
             return query;
@@ -80,6 +81,7 @@ namespace Syrorix.Services.Sync
             var lastSync = Config.Sync?.LastStockSync;
             var startTime = DateTime.Now;
             var dateLastTimeStamp = lastSync ?? new DateTime(1899, 12, 30);
+            string lastKod = null; // sayfa sonu: aynı tarihli stoklar sto_kod ile sürer
 
             // initialize lastUpdate for tracking, but don't reassign dateLastTimeStamp
             DateTime currentLastUpdate = lastSync ?? new DateTime(1899, 12, 30);
@@ -169,7 +171,7 @@ namespace Syrorix.Services.Sync
                         stockBatchIndex++;
                         AppendDebug($"--- Sayfa {stockBatchIndex}/{totalBatches} ---");
 
-                        string query = MikroStokKartQuery(false, dateLastTimeStamp);
+                        string query = MikroStokKartQuery(false, dateLastTimeStamp, lastKod);
                         var stockCards = mikroService.ExecuteQuery(query);
 
                         // 4a. Bu batch için barkodları çek
@@ -229,9 +231,10 @@ namespace Syrorix.Services.Sync
                                 var guncellenme = Convert.ToDateTime(stockRow["GuncellenmeTarihi"]);
 
                                 // updatePos312StockCards select statement için lastUpdate belirle
-                                if (guncellenme > dateLastTimeStamp)
+                                if (guncellenme >= dateLastTimeStamp)
                                 {
                                     dateLastTimeStamp = guncellenme;
+                                    lastKod = stokKod;
                                 }
 
                                 var departmentMap = departmentMappings.FirstOrDefault(d =>
@@ -298,19 +301,6 @@ namespace Syrorix.Services.Sync
 
                         if (batchStocks.Count > 0)
                         {
-                            var lastStock = batchStocks[batchStocks.Count - 1];
-                            var lastUpdate = (DateTime)(lastStock.GetType().GetProperty("UpdateDate")?.GetValue(lastStock) ?? DateTime.MinValue);
-
-                            if (lastUpdate > currentLastUpdate)
-                            {
-                                currentLastUpdate = lastUpdate;
-
-                                // Save checkpoint immediately so UI/record reflects progress
-                                Config.Sync.LastStockSync = currentLastUpdate;
-                                ConfigManager.Save();
-                            }
-
-
                             AppendDebug("");
                         }
 
@@ -422,6 +412,20 @@ namespace Syrorix.Services.Sync
                             result.SuccessCount += batchStocks.Count;
                             result.TotalProcessed += batchStocks.Count;
                             AppendDebug($"  ✓ Batch {i + 1} başarılı ({batchStocks.Count} stok)");
+
+                            // Checkpoint: yalnızca bu batch ve öncekilerin hepsi kabul edildiyse ilerler,
+                            // reddedilen batch'teki stoklar sonraki aktarımda yeniden gönderilir
+                            var lastStock = batchStocks[batchStocks.Count - 1];
+                            var lastUpdate = (DateTime)(lastStock.GetType().GetProperty("UpdateDate")?.GetValue(lastStock) ?? DateTime.MinValue);
+
+                            if (lastUpdate > currentLastUpdate && result.SuccessCount == result.TotalProcessed)
+                            {
+                                currentLastUpdate = lastUpdate;
+
+                                // Save checkpoint immediately so UI/record reflects progress
+                                Config.Sync.LastStockSync = currentLastUpdate;
+                                ConfigManager.Save();
+                            }
                         }
                         else
                         {
