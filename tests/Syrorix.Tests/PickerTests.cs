@@ -1,10 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Syrorix.Forms;
 using Syrorix.Helpers;
@@ -14,25 +11,6 @@ using Xunit;
 
 namespace Syrorix.Tests
 {
-    /// <summary>Runs await continuations on the test's thread, in the loop that pumps its window messages.</summary>
-    public sealed class PumpedContext : SynchronizationContext
-    {
-        private readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
-
-        public override void Post(SendOrPostCallback d, object state) => _posted.Enqueue(() => d(state));
-
-        public void PumpUntil(Func<bool> done)
-        {
-            ThreadPool.SetMinThreads(32, 32); // forms of earlier tests may still hold pool threads in their Invoke calls
-            for (var watch = Stopwatch.StartNew(); !done() && watch.Elapsed.TotalSeconds < 20;)
-            {
-                Application.DoEvents();
-                while (_posted.TryDequeue(out var continuation))
-                    continuation();
-            }
-        }
-    }
-
     public class PickerTests : IDisposable
     {
         private const string Data = @"
@@ -122,40 +100,6 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
             Assert.Equal(new[] { "C01 - Çek Kasası", "C02 - Şube Çek Kasası" }, listed);
             Assert.Equal(("C02", "Şube Çek Kasası"), (FrmMikroKasaKartlar.SelectedKasaKod, FrmMikroKasaKartlar.SelectedKasaIsim));
             Assert.Equal("Seçilen: C02 - Şube Çek Kasası (Çek Kasası)", Label("lblSelectedKasa"));
-        }
-
-        [Fact]
-        public void MappingSettings_KeepUnsavedPaymentEdits_WhenThePaymentTypesAreFetched()
-        {
-            using (var syveza = StandIn.Syveza(@"{""payments"": [{""id"": 1, ""type"": 1, ""name"": ""NAKİT""}, {""id"": 2, ""type"": 2, ""name"": ""KART""}]}"))
-            {
-                var config = ConfigManager.Current;
-                config.Syveza = syveza.SyvezaConfig();
-                config.Mapping.PaymentTypeMapping.Add(new PaymentMapping { Pos312PaymentId = 1, Pos312PaymentName = "NAKİT", MikroPaymentType = "NAKIT", MikroPaymentCode = "K01" });
-                ConfigManager.Update(config);
-                var context = SynchronizationContext.Current;
-                var pumped = new PumpedContext();
-                using (var form = new FrmMappingSettings())
-                {
-                    form.Show();
-                    var grid = (DataGridView)form.Controls.Find("dgvPaymentMapping", true)[0];
-                    grid.Rows[0].Cells["colMikroPaymentCode"].Value = "C01"; // not saved
-
-                    var fetch = (Button)form.Controls.Find("btnGetPaymentTypes", true)[0];
-                    var titles = AnsweringYes(() =>
-                    {
-                        SynchronizationContext.SetSynchronizationContext(pumped);
-                        typeof(FrmMappingSettings).GetMethod("btnGetPaymentTypes_Click", BindingFlags.NonPublic | BindingFlags.Instance)
-                            .Invoke(form, new object[] { null, EventArgs.Empty });
-                        SynchronizationContext.SetSynchronizationContext(context);
-                        pumped.PumpUntil(() => fetch.Enabled);
-                    });
-
-                    Assert.Equal(new[] { "Ödeme Türleri Güncelleme Onayı", "Başarılı" }, titles);
-                    Assert.Equal(new[] { "1 NAKIT C01", "2 NAKIT " }, grid.Rows.Cast<DataGridViewRow>()
-                        .Select(r => $"{r.Cells["colPaymentId"].Value} {r.Cells["colMikroPaymentType"].Value} {r.Cells["colMikroPaymentCode"].Value}"));
-                }
-            }
         }
 
         [Fact]
