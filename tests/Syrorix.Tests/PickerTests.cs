@@ -42,7 +42,7 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
         private string[] Choose<TPicker>(string handler, int row, params object[] args) where TPicker : Form
         {
             string[] listed = null;
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 var picker = Application.OpenForms.OfType<TPicker>().FirstOrDefault();
@@ -67,7 +67,7 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
         private static List<string> AnsweringYes(Action action)
         {
             var titles = new List<string>();
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
