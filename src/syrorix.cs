@@ -849,16 +849,16 @@ namespace Syrorix
             {
                 await Task.Run(() =>
                 {
-                    using (var factory = new Services.MikroERPDataService(ConfigManager.Current.MikroERP))
+                    using (var service = new Services.MikroERPDataService(ConfigManager.Current.MikroERP))
                     {
-                        bool success = factory.TestConnection(out string error);
+                        bool success = service.TestConnection(out string error);
 
                         if (success)
                         {
                             AppendDebug("✓ MikroERP bağlantı testi başarılı!");
 
-                            int stockCount = factory.GetStockCount();
-                            int customerCount = factory.GetCustomerCount();
+                            int stockCount = service.GetStockCount();
+                            int customerCount = service.GetCustomerCount();
 
                             AppendDebug($"  Database: {ConfigManager.Current.MikroERP.Database}");
                             AppendDebug($"  Toplam Stok: {stockCount}");
@@ -901,9 +901,9 @@ namespace Syrorix
             {
                 await Task.Run(() =>
                 {
-                    using (var factory = new Services.MikroERPDataService(ConfigManager.Current.MikroERP))
+                    using (var service = new Services.MikroERPDataService(ConfigManager.Current.MikroERP))
                     {
-                        DataTable stocks = factory.GetStocks(10);
+                        DataTable stocks = service.GetStocks(10);
 
                         if (stocks != null && stocks.Rows.Count > 0)
                         {
@@ -952,9 +952,9 @@ namespace Syrorix
             {
                 await Task.Run(() =>
                 {
-                    using (var factory = new Services.MikroERPDataService(ConfigManager.Current.MikroERP))
+                    using (var service = new Services.MikroERPDataService(ConfigManager.Current.MikroERP))
                     {
-                        DataTable customers = factory.GetCustomers(10);
+                        DataTable customers = service.GetCustomers(10);
 
                         if (customers != null && customers.Rows.Count > 0)
                         {
