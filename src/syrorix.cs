@@ -178,7 +178,7 @@ namespace Syrorix
 
         /// <summary>
         /// Satış aktarım yöntemini label'a yazar
-        /// Config.ini'den mevcut yöntemi okuyup label'da gösterir
+        /// config.json'dan mevcut yöntemi okuyup label'da gösterir
         /// </summary>
         private void UpdateSalesTransferMethodLabel()
         {
@@ -515,7 +515,7 @@ namespace Syrorix
         }
 
         /// <summary>
-        /// Ana progress bar'ı günceller (STEP 1-6 - Genel İlerleme)
+        /// Ana progress bar'ı günceller (Genel İlerleme)
         /// </summary>
         /// <param name="current">Mevcut adım</param>
         /// <param name="total">Toplam adım</param>
@@ -1160,7 +1160,7 @@ namespace Syrorix
         #region Senkronizasyon Events
 
         /// <summary>
-        /// Cari kodlarını aktarma işlemi (REFACTORED - Sync modülü kullanıyor)
+        /// Cari kodlarını aktarma işlemi (Sync modülü kullanıyor)
         /// </summary>
         private async void SyncCustomers(bool silent)
         {
@@ -1349,7 +1349,7 @@ namespace Syrorix
         }
 
         /// <summary>
-        /// Manuel stok senkronizasyonu - Stok+Fiyat+Barkod aktarma (REFACTORED)
+        /// Manuel stok senkronizasyonu - Stok+Fiyat+Barkod aktarma
         /// </summary>
         private async void btnSyncStocks_Click(object sender, EventArgs e)
         {
@@ -1357,7 +1357,7 @@ namespace Syrorix
         }
 
         /// <summary>
-        /// Stok kart senkronizasyon işlemi (REFACTORED - Sync modülü kullanıyor)
+        /// Stok kart senkronizasyon işlemi (Sync modülü kullanıyor)
         /// </summary>
         private async Task SyncStocks(bool silent)
         {
@@ -1927,7 +1927,7 @@ namespace Syrorix
             }
         }
 
-        #region ASCII Tablo Metodları
+        #region Syveza AddTransfer
 
         private void label1_Click(object sender, EventArgs e)
         {
