@@ -45,7 +45,7 @@ namespace Syrorix.Forms
 
         // Satış Aktarım Yöntemi
         private GroupBox grpSalesTransferMethod;
-        private TextBox lblSalesTransferMethodDescription;
+        private TextBox txtSalesTransferMethodDescription;
         private Label lblSalesTransferMethodDescTitle;
         private ComboBox cmbSalesTransferMethod;
         private Label lblSalesTransferMethodTitle;
@@ -324,11 +324,11 @@ namespace Syrorix.Forms
             if (cmbSalesTransferMethod.SelectedItem != null)
             {
                 var selectedItem = (ComboBoxItem<SalesTransferMethod>)cmbSalesTransferMethod.SelectedItem;
-                lblSalesTransferMethodDescription.Text = selectedItem.Value.GetDetailedDescription();
+                txtSalesTransferMethodDescription.Text = selectedItem.Value.GetDetailedDescription();
             }
             else
             {
-                lblSalesTransferMethodDescription.Text = "Lütfen bir yöntem seçiniz.";
+                txtSalesTransferMethodDescription.Text = "Lütfen bir yöntem seçiniz.";
             }
         }
 
@@ -381,7 +381,7 @@ namespace Syrorix.Forms
             lblSalesTransferMethodTitle = new Label();
             cmbSalesTransferMethod = new ComboBox();
             lblSalesTransferMethodDescTitle = new Label();
-            lblSalesTransferMethodDescription = new TextBox();
+            txtSalesTransferMethodDescription = new TextBox();
             grpSyncData.SuspendLayout();
             grpSyncOptions.SuspendLayout();
             grpAutoSync.SuspendLayout();
@@ -769,7 +769,7 @@ namespace Syrorix.Forms
             //
             // grpSalesTransferMethod
             //
-            grpSalesTransferMethod.Controls.Add(lblSalesTransferMethodDescription);
+            grpSalesTransferMethod.Controls.Add(txtSalesTransferMethodDescription);
             grpSalesTransferMethod.Controls.Add(lblSalesTransferMethodDescTitle);
             grpSalesTransferMethod.Controls.Add(cmbSalesTransferMethod);
             grpSalesTransferMethod.Controls.Add(lblSalesTransferMethodTitle);
@@ -808,15 +808,15 @@ namespace Syrorix.Forms
             lblSalesTransferMethodDescTitle.TabIndex = 2;
             lblSalesTransferMethodDescTitle.Text = "Açıklama:";
             //
-            // lblSalesTransferMethodDescription
+            // txtSalesTransferMethodDescription
             //
-            lblSalesTransferMethodDescription.Location = new Point(19, 75);
-            lblSalesTransferMethodDescription.Multiline = true;
-            lblSalesTransferMethodDescription.Name = "lblSalesTransferMethodDescription";
-            lblSalesTransferMethodDescription.ReadOnly = true;
-            lblSalesTransferMethodDescription.ScrollBars = ScrollBars.Vertical;
-            lblSalesTransferMethodDescription.Size = new Size(317, 56);
-            lblSalesTransferMethodDescription.TabIndex = 3;
+            txtSalesTransferMethodDescription.Location = new Point(19, 75);
+            txtSalesTransferMethodDescription.Multiline = true;
+            txtSalesTransferMethodDescription.Name = "txtSalesTransferMethodDescription";
+            txtSalesTransferMethodDescription.ReadOnly = true;
+            txtSalesTransferMethodDescription.ScrollBars = ScrollBars.Vertical;
+            txtSalesTransferMethodDescription.Size = new Size(317, 56);
+            txtSalesTransferMethodDescription.TabIndex = 3;
             //
             // FrmSyncSettings
             //
