@@ -1929,7 +1929,7 @@ namespace Syrorix
 
         #region Syveza AddTransfer
 
-        private void label1_Click(object sender, EventArgs e)
+        private void lblSalesTransferMethod_Click(object sender, EventArgs e)
         {
 
         }
@@ -2552,7 +2552,7 @@ namespace Syrorix
             this.lblSalesTransferMethod.Size = new System.Drawing.Size(255, 62);
             this.lblSalesTransferMethod.TabIndex = 3;
             this.lblSalesTransferMethod.Text = "Aktarim Yontemi:";
-            this.lblSalesTransferMethod.Click += new System.EventHandler(this.label1_Click);
+            this.lblSalesTransferMethod.Click += new System.EventHandler(this.lblSalesTransferMethod_Click);
             // 
             // groupBox1
             // 
