@@ -1442,11 +1442,7 @@ namespace Syrorix
             }
             finally
             {
-                if (this.Controls.Find("btnSyncStocks", true).Length != 0)
-                {
-                    Button btnSync = this.Controls.Find("btnSyncStocks", true)[0] as Button;
-                    if (btnSync != null) btnSync.Enabled = true;
-                }
+                btnSyncStocks.Enabled = true;
 
                 btnStopSync.Enabled = false;
 
