@@ -579,9 +579,9 @@ namespace Syrorix.Services
                 {
                     jsonData = "";
                 }
-                else if (data is string)
+                else if (data is string text)
                 {
-                    jsonData = data as string;
+                    jsonData = text;
                 }
                 else
                 {
@@ -597,8 +597,7 @@ namespace Syrorix.Services
                 // Authorization header kontrol & logla
                 if (useAuth && !string.IsNullOrEmpty(_authToken))
                 {
-                    var tokenPreview = "***";
-                    Logger.Debug($"?? Authorization: Bearer {tokenPreview}");
+                    Logger.Debug("?? Authorization: Bearer ***");
                 }
                 else
                 {
@@ -671,9 +670,9 @@ namespace Syrorix.Services
                 {
                     jsonData = "";
                 }
-                else if (data is string)
+                else if (data is string text)
                 {
-                    jsonData = data as string;
+                    jsonData = text;
                 }
                 else
                 {

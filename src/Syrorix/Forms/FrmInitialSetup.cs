@@ -380,7 +380,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
                 client.Timeout = TimeSpan.FromSeconds(int.Parse(txtPos312Timeout.Text));
 
                 // Syveza API'ye test amaçlı basit bir istek
-                var response = client.GetAsync($"{txtPos312Url.Text.Trim()}").Result;
+                var response = client.GetAsync(txtPos312Url.Text.Trim()).Result;
 
                 // Başarılı bağlantı kabul et (401 bile OK çünkü auth test etmiyoruz)
                 Logger.Info($"Syveza bağlantı testi: {response.StatusCode}");
@@ -389,8 +389,6 @@ Devam etmek için ""İleri"" butonuna basınız.";
 
         private void TestMikroConnection()
         {
-            string connectionString;
-
             var builder = new SqlConnectionStringBuilder
             {
                 DataSource = txtMikroServer.Text.Trim(),
@@ -407,9 +405,7 @@ Devam etmek için ""İleri"" butonuna basınız.";
                 builder.Password = txtMikroPassword.Text;
             }
 
-            connectionString = builder.ConnectionString;
-
-            using (var connection = new SqlConnection(connectionString))
+            using (var connection = new SqlConnection(builder.ConnectionString))
             {
                 connection.Open();
 

@@ -848,8 +848,6 @@ namespace Syrorix.Forms
                 {
                     if (row.IsNewRow) continue;
 
-                    bool add = Convert.ToBoolean(row.Cells["colPaymentActive"].Value ?? false);
-
                     var mapping = new PaymentMapping
                     {
                         Pos312PaymentId = Convert.ToInt32(row.Cells["colPaymentId"].Value ?? 0),
@@ -858,7 +856,7 @@ namespace Syrorix.Forms
                         MikroPaymentType = row.Cells["colMikroPaymentType"].Value?.ToString() ?? "NAKIT",
                         MikroPaymentCode = row.Cells["colMikroPaymentCode"].Value?.ToString() ?? "",
                         MikroPaymentName = row.Cells["colMikroPaymentName"].Value?.ToString() ?? "",
-                        Aktif = add
+                        Aktif = Convert.ToBoolean(row.Cells["colPaymentActive"].Value ?? false)
                     };
 
                     paymentMappings.Add(mapping);

@@ -118,11 +118,8 @@ namespace Syrorix.Services.Sync
                     AppendDebug($"✓ {sales.Count} satış bulundu");
                     
                     // Tamamlanmış satışları filtrele (Status = 1, ödemeli olanlar)
-                    var validSales = sales.Where(s => s.status == 1 && s.payments != null && s.payments.Count > 0).ToList();
-                    AppendDebug($"✓ {validSales.Count} tamamlanmış satış bulundu (toplam: {sales.Count})");
-                    
-                    // Tüm geçerli satışları aktar (Voided kontrolü artık gerekli değil - Status=1 zaten filtreliyor)
-                    var salesToProcess = validSales.ToList();
+                    var salesToProcess = sales.Where(s => s.status == 1 && s.payments != null && s.payments.Count > 0).ToList();
+                    AppendDebug($"✓ {salesToProcess.Count} tamamlanmış satış bulundu (toplam: {sales.Count})");
 
                     AppendDebug($"✓ {salesToProcess.Count} geçerli satış işlenecek (Toplam: {sales.Count})");
 

@@ -373,9 +373,8 @@ namespace Syrorix.Services.Sync
                                         var value = prop.GetValue(firstStock);
 
                                         // List/Array objelerini tek satırda göster
-                                        if (value is System.Collections.IEnumerable && !(value is string))
+                                        if (value is System.Collections.IEnumerable collection && !(value is string))
                                         {
-                                            var collection = value as System.Collections.IEnumerable;
                                             int itemCount = 0;
                                             foreach (var item in collection)
                                             {
