@@ -200,18 +200,18 @@ namespace Syrorix.Services
 
             foreach (var store in stores)
             {
-                using (var command = new SqlCommand(@"
+                using (var command = new SqlCommand($@"
                     SELECT
-                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri THEN cha_evrakno_sira END) AS SatisAdet,
-                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri THEN cha_meblag ELSE 0 END), 0) AS SatisTutar,
-                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri AND cha_kod <> @satisCari THEN cha_evrakno_sira END) AS AcikHesapAdet,
-                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 0 AND cha_evrakno_seri = @satisSeri AND cha_kod <> @satisCari THEN cha_meblag ELSE 0 END), 0) AS AcikHesapTutar,
-                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 1 AND cha_evrakno_seri = @iadeSeri THEN cha_evrakno_sira END) AS IadeAdet,
-                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 63 AND cha_normal_Iade = 1 AND cha_evrakno_seri = @iadeSeri THEN cha_meblag ELSE 0 END), 0) AS IadeTutar,
-                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 1 AND cha_evrakno_seri = @tahsilatSeri THEN cha_evrakno_sira END) AS TahsilatAdet,
-                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 1 AND cha_evrakno_seri = @tahsilatSeri THEN cha_meblag ELSE 0 END), 0) AS TahsilatTutar,
-                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = 64 AND cha_evrakno_seri = @tahsilatSeri THEN cha_evrakno_sira END) AS TediyeAdet,
-                        ISNULL(SUM(CASE WHEN cha_evrak_tip = 64 AND cha_evrakno_seri = @tahsilatSeri THEN cha_meblag ELSE 0 END), 0) AS TediyeTutar
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = {CHA_EVRAK_SATIS_FATURASI} AND cha_normal_Iade = {NORMAL} AND cha_evrakno_seri = @satisSeri THEN cha_evrakno_sira END) AS SatisAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = {CHA_EVRAK_SATIS_FATURASI} AND cha_normal_Iade = {NORMAL} AND cha_evrakno_seri = @satisSeri THEN cha_meblag ELSE 0 END), 0) AS SatisTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = {CHA_EVRAK_SATIS_FATURASI} AND cha_normal_Iade = {NORMAL} AND cha_evrakno_seri = @satisSeri AND cha_kod <> @satisCari THEN cha_evrakno_sira END) AS AcikHesapAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = {CHA_EVRAK_SATIS_FATURASI} AND cha_normal_Iade = {NORMAL} AND cha_evrakno_seri = @satisSeri AND cha_kod <> @satisCari THEN cha_meblag ELSE 0 END), 0) AS AcikHesapTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = {CHA_EVRAK_SATIS_FATURASI} AND cha_normal_Iade = {IADE} AND cha_evrakno_seri = @iadeSeri THEN cha_evrakno_sira END) AS IadeAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = {CHA_EVRAK_SATIS_FATURASI} AND cha_normal_Iade = {IADE} AND cha_evrakno_seri = @iadeSeri THEN cha_meblag ELSE 0 END), 0) AS IadeTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = {CHA_EVRAK_TAHSILAT_MAKBUZU} AND cha_evrakno_seri = @tahsilatSeri THEN cha_evrakno_sira END) AS TahsilatAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = {CHA_EVRAK_TAHSILAT_MAKBUZU} AND cha_evrakno_seri = @tahsilatSeri THEN cha_meblag ELSE 0 END), 0) AS TahsilatTutar,
+                        COUNT(DISTINCT CASE WHEN cha_evrak_tip = {CHA_EVRAK_TEDIYE_MAKBUZU} AND cha_evrakno_seri = @tahsilatSeri THEN cha_evrakno_sira END) AS TediyeAdet,
+                        ISNULL(SUM(CASE WHEN cha_evrak_tip = {CHA_EVRAK_TEDIYE_MAKBUZU} AND cha_evrakno_seri = @tahsilatSeri THEN cha_meblag ELSE 0 END), 0) AS TediyeTutar
                     FROM CARI_HESAP_HAREKETLERI WITH (NOLOCK)
                     WHERE cha_tarihi >= @baslangic AND cha_tarihi < @bitis", GetConnection()))
                 {
