@@ -1241,6 +1241,10 @@ namespace Syrorix
                         break;
                     }
 
+                    // Hatalı cari varsa işaret onun önünde kaldı; sonraki batch onu yeniden getirirdi, aktarım burada biter
+                    if (result.ErrorCount > 0)
+                        break;
+
                     // Çok hızlı çağrı yapmamak için kısa bekle (Syveza rate limit)
                     await Task.Delay(500, cancellationToken);
                     await Task.Delay(2000, cancellationToken);

@@ -96,6 +96,28 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
         }
 
         [Fact]
+        public void CariKartlariAktar_EndsAfterThePassInWhichACustomerFailed()
+        {
+            using (var service = new MikroERPDataService(_sql.MikroConfig()))
+                service.ExecuteQuery("INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_lastup_date) VALUES ('bozuk', '120.0003', 'Bozuk Guid', '2026-11-30T10:00:00')");
+            using (var main = new FrmMain())
+            {
+                main.Show();
+                var button = (Button)main.Controls.Find("btnSyncCustomers", true)[0];
+                var context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null); // as in the dashboard case: the run goes on on the pool, its Invoke calls come here
+                typeof(FrmMain).GetMethod("btnSyncCustomers_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { null, EventArgs.Empty });
+                SynchronizationContext.SetSynchronizationContext(context);
+                for (var watch = System.Diagnostics.Stopwatch.StartNew(); !button.Enabled && watch.Elapsed.TotalSeconds < 20;)
+                    Application.DoEvents();
+
+                Assert.True(button.Enabled);
+                Assert.Contains("tamamlandı!\n\nToplam Batch: 1\nToplam Kayıt: 3\nBaşarılı: 2\nHata: 1", main.Controls.Find("txtDebug", true)[0].Text.Replace("\r", ""));
+                Assert.Null(ConfigManager.Load().Sync.LastCariSync);
+            }
+        }
+
+        [Fact]
         public async Task StockSync_SendsPricedCardsWithBarcodesPricesAndDepartment_AndSavesLastStockSync()
         {
             // Syveza goes away as the batch is sent: the mark is not saved, the next run sends the cards again
