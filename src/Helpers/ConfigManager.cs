@@ -15,11 +15,14 @@ namespace Syrorix.Helpers
         {
             get
             {
-                if (_currentConfig == null)
+                lock (_lockObject)
                 {
-                    Load();
+                    if (_currentConfig == null)
+                    {
+                        Load();
+                    }
+                    return _currentConfig;
                 }
-                return _currentConfig;
             }
         }
 
@@ -161,9 +164,14 @@ namespace Syrorix.Helpers
                 switch (ch)
                 {
                     case '"':
-                        if (i == 0 || json[i - 1] != '\\')
-                            quoted = !quoted;
+                        quoted = !quoted;
                         sb.Append(ch);
+                        break;
+                    case '\\':
+                        // Kaçış karakteri: ardındaki karakter (\" ya da \\) metnin parçasıdır
+                        sb.Append(ch);
+                        if (quoted && i + 1 < json.Length)
+                            sb.Append(json[++i]);
                         break;
                     case '{':
                     case '[':

@@ -46,6 +46,7 @@ namespace Syrorix.Tests
                 var lastSales = new DateTime(2026, 12, 9, 23, 59, 58, 123);
                 var config = new AppConfig { IsConfigured = true };
                 config.Syveza.BaseUrl = "http://127.0.0.1:9/\"api\"";
+                config.MikroERP.Password = "gizli\\"; // ends with a backslash; the strings after it keep their spaces
                 config.Sync.LastSalesSync = lastSales;
                 config.Sync.SalesTransferMethod = SalesTransferMethod.GroupedByDateAndStore;
                 config.Mapping.StoreToDepo.Add(new StoreMapping { Pos312StoreId = 1001, StoreName = "Merkez Mağaza", MikroDepoNo = 2, Aktif = false });
@@ -58,6 +59,7 @@ namespace Syrorix.Tests
 
                 Assert.NotSame(config, loaded);
                 Assert.Equal("http://127.0.0.1:9/\"api\"", loaded.Syveza.BaseUrl);
+                Assert.Equal("gizli\\", loaded.MikroERP.Password);
                 Assert.Equal(lastSales, loaded.Sync.LastSalesSync);
                 Assert.Null(loaded.Sync.LastCariSync);
                 Assert.Equal(SalesTransferMethod.GroupedByDateAndStore, loaded.Sync.SalesTransferMethod);
