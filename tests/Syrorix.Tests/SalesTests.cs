@@ -145,6 +145,47 @@ INSERT INTO CARI_HESAPLAR (cari_kod, cari_unvan1, cari_lastup_date) VALUES ('120
             }, Rows(StockRows));
         }
 
+        [Theory]
+        [InlineData(SalesTransferMethod.IndividualSale)]
+        [InlineData(SalesTransferMethod.GroupedByDateAndStore)]
+        public async Task Durdur_AsATransferStarts_CancelsTheRun_AndCountsNoError(SalesTransferMethod method)
+        {
+            _syveza = StandIn.Syveza(SyvezaDay);
+            Configure(_sql, _syveza, method);
+            var stop = new CancellationTokenSource();
+            Action<string> appendDebug = line =>
+            {
+                if (line.Contains("► ") && line.EndsWith("aktarılıyor..."))
+                    stop.Cancel(); // Durdur as the first sale or store goes to Mikro
+            };
+
+            var result = await new SalesSyncService(ConfigManager.Current, appendDebug, null, null, Day).SyncAsync(stop.Token);
+
+            Assert.True(result.IsCancelled);
+            Assert.Equal((0, 0), (result.SuccessCount, result.ErrorCount));
+            Assert.Empty(Rows(Documents));
+        }
+
+        [Theory]
+        [InlineData(SalesTransferMethod.IndividualSale)]
+        [InlineData(SalesTransferMethod.GroupedByDateAndStore)]
+        public async Task Progress_ReachesItsEnd_CountingSkippedSalesAndStores(SalesTransferMethod method)
+        {
+            // a sale of a store with no mapping, then two sales whose payments are all inactive
+            var inactive = string.Join(",", new[] { 7, 8 }.Select(stan => Sale(stan, 1, "15:00:00", Item("A2", 1, 240, 2, 10), Pay(1, 240).Replace("true}", "false}"))));
+            _syveza = StandIn.Syveza(SyvezaDay.Insert(SyvezaDay.Length - 2, "," + Sale(6, 1, "14:00:00", Item("A1", 1, 85.5m, 1, 20), Pay(1, 85.5m)).Replace("1001", "2002") + "," + inactive));
+            Configure(_sql, _syveza, method);
+            var progress = new List<string>();
+            var main = (0, 0);
+
+            var result = await new SalesSyncService(ConfigManager.Current, _log.Add, progress.Add, null, Day, (current, total) => main = (current, total)).SyncAsync(CancellationToken.None);
+
+            Assert.Equal((4, 1), (result.SuccessCount, result.ErrorCount));
+            Assert.Equal(method == SalesTransferMethod.IndividualSale ? (7, 7) : (2, 2), main);
+            if (method == SalesTransferMethod.IndividualSale)
+                Assert.EndsWith("(4 başarılı, 1 hata, 2 atlandı)", progress.Last());
+        }
+
         [Fact]
         public async Task ASaleWithAnUnmappedPayment_IsRefused_AndNothingIsWritten()
         {

@@ -178,6 +178,8 @@ namespace Syrorix.Services.Sync
                                         errorCount += storeSales.Count;
                                         result.ErrorCount += storeSales.Count;
                                         result.TotalProcessed += storeSales.Count;
+                                        processedStores++;
+                                        SafeUpdateMainProgress(processedStores, salesByStore.Count);
                                         continue;
                                     }
 
@@ -187,6 +189,8 @@ namespace Syrorix.Services.Sync
                                     {
                                         AppendDebug($"  ⚠️ Mağaza {storeMapping.StoreName} - Tüm satışlar ödeme bilgisi eksik, atlanıyor");
                                         result.TotalProcessed += storeSales.Count;
+                                        processedStores++;
+                                        SafeUpdateMainProgress(processedStores, salesByStore.Count);
                                         continue;
                                     }
 
@@ -198,10 +202,7 @@ namespace Syrorix.Services.Sync
                                     await Task.Run(() =>
                                     {
                                         // İptal kontrolü
-                                        if (cancellationToken.IsCancellationRequested)
-                                        {
-                                            return;
-                                        }
+                                        cancellationToken.ThrowIfCancellationRequested();
 
                                         success = mikroService.TransferSalesSummaryToMikroERP(
                                             validStoreSales,
@@ -226,6 +227,12 @@ namespace Syrorix.Services.Sync
                                     SafeUpdateMainProgress(processedStores, salesByStore.Count);
                                     SafeUpdateProgress($"{result.TotalProcessed}/{salesToProcess.Count} satış işlendi ({successCount} başarılı, {errorCount} hata)");
                                 }
+                                catch (OperationCanceledException)
+                                {
+                                    AppendDebug("? Kullanıcı tarafından durduruldu!");
+                                    result.IsCancelled = true;
+                                    break;
+                                }
                                 catch (Exception ex)
                                 {
                                     var storeSales = storeGroup.ToList();
@@ -246,6 +253,7 @@ namespace Syrorix.Services.Sync
 
                             // ⭐ Ana progress bar başlangıç değeri
                             SafeUpdateMainProgress(0, salesToProcess.Count);
+                            int skippedCount = 0;
 
                             // Tüm satışları tek tek aktar
                             foreach (var sale in salesToProcess)
@@ -265,7 +273,9 @@ namespace Syrorix.Services.Sync
                                     {
                                         AppendDebug($"  ⚠️ Fiş {sale.ReceiptNo} - Ödeme bilgisi yok, atlanıyor");
                                         result.TotalProcessed++;
-                                        SafeUpdateProgress($"{result.TotalProcessed}/{salesToProcess.Count} satış işlendi ({successCount} başarılı, {errorCount} hata, 1 atlandı)");
+                                        skippedCount++;
+                                        SafeUpdateMainProgress(result.TotalProcessed, salesToProcess.Count);
+                                        SafeUpdateProgress($"{result.TotalProcessed}/{salesToProcess.Count} satış işlendi ({successCount} başarılı, {errorCount} hata, {skippedCount} atlandı)");
                                         continue;
                                     }
 
@@ -293,6 +303,12 @@ namespace Syrorix.Services.Sync
                                     SafeUpdateMainProgress(result.TotalProcessed, salesToProcess.Count);
 
                                     SafeUpdateProgress($"{result.TotalProcessed}/{salesToProcess.Count} satış işlendi ({successCount} başarılı, {errorCount} hata)");
+                                }
+                                catch (OperationCanceledException)
+                                {
+                                    AppendDebug("? Kullanıcı tarafından durduruldu!");
+                                    result.IsCancelled = true;
+                                    break;
                                 }
                                 catch (Exception ex)
                                 {
