@@ -1160,6 +1160,17 @@ namespace Syrorix
         #region Senkronizasyon Events
 
         /// <summary>
+        /// Başka bir aktarım sürüyorsa bildirir (Durdur'un tek kaynağı onun; üzerine yazılmamalı)
+        /// </summary>
+        private bool BaskaAktarimSuruyor()
+        {
+            if (_syncCancellationTokenSource == null)
+                return false;
+            AppendDebug("⚠ Başka bir aktarım sürüyor! Bitmesini bekleyin ya da Durdur ile durdurun.");
+            return true;
+        }
+
+        /// <summary>
         /// Cari kodlarını aktarma işlemi (Sync modülü kullanıyor)
         /// </summary>
         private async void SyncCustomers(bool silent)
@@ -1170,6 +1181,9 @@ namespace Syrorix
                     MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
+
+            if (BaskaAktarimSuruyor())
+                return;
 
             // CancellationTokenSource oluştur
             _syncCancellationTokenSource = new System.Threading.CancellationTokenSource();
@@ -1372,6 +1386,9 @@ namespace Syrorix
                 Logger.Warning("Stok sync başlatılamadı - Config eksik");
                 return;
             }
+
+            if (BaskaAktarimSuruyor())
+                return;
 
             // CancellationTokenSource oluştur
             _syncCancellationTokenSource = new System.Threading.CancellationTokenSource();
@@ -1802,6 +1819,9 @@ namespace Syrorix
                 Logger.Warning("Satış sync başlatılamadı - Config eksik");
                 return;
             }
+
+            if (BaskaAktarimSuruyor())
+                return;
 
             // CancellationTokenSource oluştur
             _syncCancellationTokenSource = new System.Threading.CancellationTokenSource();

@@ -118,6 +118,32 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
         }
 
         [Fact]
+        public void AnotherTransfer_IsRefusedWhileOneRuns_AndDurdurStopsTheRunningOne()
+        {
+            ConfigManager.Current.Mapping.PaymentTypeMapping.Add(new PaymentMapping { Pos312PaymentId = 1, MikroPaymentType = "NAKIT", MikroPaymentCode = "K01" });
+            ConfigManager.Current.Mapping.StoreToDepo.Add(new StoreMapping { Pos312StoreId = 1001, MikroDepoNo = 1 }); // Syveza has no sales that day
+            using (var main = new FrmMain())
+            {
+                main.Show();
+                var button = (Button)main.Controls.Find("btnSyncCustomers", true)[0];
+                void Click(string handler) => typeof(FrmMain).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { null, EventArgs.Empty });
+                var context = SynchronizationContext.Current;
+                SynchronizationContext.SetSynchronizationContext(null); // as in the dashboard case
+                Click("btnSyncCustomers_Click");
+                Click("btnSyncSales_Click");
+                Click("btnStopSync_Click");
+                SynchronizationContext.SetSynchronizationContext(context);
+                for (var watch = System.Diagnostics.Stopwatch.StartNew(); !button.Enabled && watch.Elapsed.TotalSeconds < 20;)
+                    Application.DoEvents();
+
+                string debug = main.Controls.Find("txtDebug", true)[0].Text;
+                Assert.Contains("Başka bir aktarım sürüyor!", debug);
+                Assert.Contains("durduruldu", debug);
+                Assert.DoesNotContain("Cari kartlar aktarımı tamamlandı!", debug);
+            }
+        }
+
+        [Fact]
         public async Task StockSync_SendsPricedCardsWithBarcodesPricesAndDepartment_AndSavesLastStockSync()
         {
             // Syveza goes away as the batch is sent: the mark is not saved, the next run sends the cards again
