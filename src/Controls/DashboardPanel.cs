@@ -191,15 +191,15 @@ namespace Syrorix.Controls
                     {
                         var sync = ConfigManager.Current.Sync;
 
-                        // Son sync mesajı varsa göster
-                        if (!String.IsNullOrEmpty(sync.LastSyncMessage))
+                        // Son cari ve stok senkronizasyon zamanları varsa göster
+                        if (sync.LastCariSync.HasValue)
                         {
-                            lblCariSync.Text = "• Cari: " + sync.LastSyncMessage;
+                            lblCariSync.Text = "• Cari: " + sync.LastCariSync.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         }
 
-                        if (!String.IsNullOrEmpty(sync.LastSyncMessage))
+                        if (sync.LastStockSync.HasValue)
                         {
-                            lblStokSync.Text = "• Stok: " + sync.LastSyncMessage;
+                            lblStokSync.Text = "• Stok: " + sync.LastStockSync.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         }
 
                         lblSatisSync.Text = "• Satış: Henüz yapılmadı";

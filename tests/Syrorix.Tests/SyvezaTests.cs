@@ -210,6 +210,8 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
                 var panel = new DashboardPanel();
                 form.Controls.Add(panel);
                 form.Show();
+                ConfigManager.Current.Sync.LastCariSync = new DateTime(2026, 12, 5, 11, 0, 0);
+                ConfigManager.Current.Sync.LastSyncMessage = "Cari kartları aktarım hatası"; // left by a failed customer run
                 var context = SynchronizationContext.Current;
                 SynchronizationContext.SetSynchronizationContext(null); // the refresh ends on the pool; its Invoke calls come here
                 var refresh = panel.RefreshDashboard();
@@ -222,6 +224,7 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
                 Assert.Equal(("4", "2", "0"), (Label("lblStokCount"), Label("lblCariCount"), Label("lblSatisCount")));
                 Assert.Equal("• MikroERP SQL: ?? Bağlı (MIKRO_TEST)", Label("lblMikroERPStatus"));
                 Assert.Equal("• Syveza API:   ?? Bağlı", Label("lblPos312Status"));
+                Assert.Equal(("• Cari: 2026-12-05 11:00:00", "• Stok: Henüz yapılmadı"), (Label("lblCariSync"), Label("lblStokSync")));
             }
         }
 
