@@ -151,7 +151,7 @@ namespace Syrorix.Services
                     return Pos312Response<Pos312Stock>.ErrorResult("Authentication hatası");
 
                 var response = await PostAsync<string, Pos312Stock>(
-                    "api/integration/getstock", $"\"{stockCode}\"");
+                    "api/integration/getstock", SimpleJson.Serialize(stockCode));
 
                 Logger.Info($"GetStock: {stockCode} getirildi.");
                 return response;

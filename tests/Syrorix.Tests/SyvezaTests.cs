@@ -20,10 +20,10 @@ namespace Syrorix.Tests
         private const string MikroData = @"
 INSERT INTO STOKLAR (sto_kod, sto_isim, sto_kisa_ismi, sto_birim1_ad, sto_birim2_katsayi, sto_perakende_vergi, sto_reyon_kodu, sto_anagrup_kod, sto_lastup_date) VALUES
     ('A1', 'Türk Kahvesi 100 g', '', 'ADET', 12, 4, '2', '3', '2026-12-01 09:00:00.000'),
-    ('A2', 'Çay 1 kg', 'Çay', 'ADET', 0, 3, '', '', '2026-12-02 09:00:00.000'),
+    ('A2""', 'Çay 1 kg', 'Çay', 'ADET', 0, 3, '', '', '2026-12-02 09:00:00.000'),
     ('A3', 'Kırtasiye', '', 'ADET', 0, 2, '', '', '2026-12-03 09:00:00.000'),
     ('A4', 'Fiyatsız', '', 'ADET', 0, 4, '', '', '2026-12-04 09:00:00.000');
-INSERT INTO STOK_SATIS_FIYAT_LISTELERI VALUES ('A1', 1, 0, 85.5), ('A1', 1, 2, 89.9), ('A2', 1, 0, 240), ('A3', 1, 0, 10);
+INSERT INTO STOK_SATIS_FIYAT_LISTELERI VALUES ('A1', 1, 0, 85.5), ('A1', 1, 2, 89.9), ('A2""', 1, 0, 240), ('A3', 1, 0, 10);
 INSERT INTO BARKOD_TANIMLARI VALUES ('869001', 'A1', 1, 0), ('869012', 'A1', 2, 0);
 INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, cari_vdaire_no, cari_CepTel, cari_efatura_fl, cari_satis_fk, cari_lastup_date) VALUES
     ('6f1c7c52-0d3e-4a8e-9a55-0b9a1d2c3e01', '120.0001', 'Perakende', '', '', '', 0, 1, '2026-12-01 10:00:00.000'),
@@ -31,6 +31,7 @@ INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, ca
 INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sokak, adr_ilce, adr_il, adr_iptal) VALUES
     ('120.0002', 1, 'Bağdat Cad.', 'Gül Sok.', 'Kadıköy', 'İstanbul', 0), ('120.0002', 2, 'Eski', '', '', '', 1);
 ";
+        // A2" has a quote mark in its code, as inch sizes do
         private const string SyvezaData = @"{""departments"": [
             {""id"": 1, ""name"": ""KDV %20"", ""taxValue"": 20}, {""id"": 2, ""name"": ""KDV %10"", ""taxValue"": 10}]}";
 
@@ -169,7 +170,7 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
                 Assert.Equal(1, Assert.Single(stock.stockDepartments).departmentId);
                 Assert.Equal(3, Assert.Single(stock.stockGroups).groupId);
                 Assert.Equal(2, Assert.Single(stock.stockRayons).rayonId);
-                Assert.Equal(2, Assert.Single((await client.GetStockAsync("A2")).Data.stockDepartments).departmentId);
+                Assert.Equal(2, Assert.Single((await client.GetStockAsync("A2\"")).Data.stockDepartments).departmentId);
                 Assert.Null((await client.GetStockAsync("A3")).Data);
                 Assert.Equal(2, (await client.GetStocksAsync(0, 10, "")).Data.Count);
             }
@@ -183,7 +184,7 @@ INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sok
                 service.ExecuteQuery(@"UPDATE STOKLAR SET sto_lastup_date = '2026-12-01T09:00:00.000'");
                 string query = new StockSyncService(ConfigManager.Current, AppendDebug, null, null)
                     .MikroStokKartQuery(false, new DateTime(2026, 12, 1, 9, 0, 0), "A1");
-                Assert.Equal(new[] { "A2", "A3" }, service.ExecuteQuery(query).Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Kod"]));
+                Assert.Equal(new[] { "A2\"", "A3" }, service.ExecuteQuery(query).Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Kod"]));
             }
         }
 
