@@ -64,7 +64,7 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
         private string Label(string name) => _main.Controls.Find(name, true)[0].Text;
 
         /// <summary>Runs <paramref name="action"/>, answering each message box it opens with Yes (or its only button); returns their titles.</summary>
-        private static List<string> AnsweringYes(Action action)
+        internal static List<string> AnsweringYes(Action action)
         {
             var titles = new List<string>();
             var timer = new Timer { Interval = 50 };
@@ -118,6 +118,19 @@ INSERT INTO BANKALAR VALUES ('B01', 'Ziraat POS'), ('B02', 'Garanti POS');
                 save.PerformClick();
             }
             Assert.Equal("Merkez", Assert.Single(ConfigManager.Load().Mapping.StoreToDepo).StoreName);
+        }
+
+        [Fact]
+        public void MappingSettings_Kaydet_KeepsADepartmentWithNoVatRateWithoutOne()
+        {
+            ConfigManager.Current.Mapping.DepartmentMappings.Add(new DepartmentMapping { Pos312DepartmentId = 2, Pos312DepartmentName = "KDV %10", Pos312TaxValue = 10 });
+            ConfigManager.Save();
+
+            using (var form = new FrmMappingSettings())
+                Assert.Equal("Bilgi", AnsweringYes(() => { form.Show(); ((Button)form.Controls.Find("btnSave", true)[0]).PerformClick(); }).Last());
+
+            var department = Assert.Single(ConfigManager.Load().Mapping.DepartmentMappings);
+            Assert.Equal((2, null, null), (department.Pos312DepartmentId, department.MikroVergiPntr, department.MikroVergiYuzde));
         }
 
         [Fact]

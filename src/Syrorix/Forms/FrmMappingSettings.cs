@@ -1530,7 +1530,7 @@ namespace Syrorix.Forms
                 row.Cells["colPos312DeptName"].Value = mapping.Pos312DepartmentName ?? "";
                 row.Cells["colPos312TaxValue"].Value = mapping.Pos312TaxValue;
                 row.Cells["colMikroVergiPntr"].Value = mapping.MikroVergiPntr;  // Doğrudan int? ata
-                row.Cells["colMikroVergiYuzde"].Value = mapping.MikroVergiYuzde.GetValueOrDefault();
+                row.Cells["colMikroVergiYuzde"].Value = mapping.MikroVergiYuzde;
                 row.Cells["colDeptMapped"].Value = mapping.IsMapped;
             }
 
