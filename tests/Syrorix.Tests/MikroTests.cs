@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Syrorix.Forms;
+using Syrorix.Helpers;
 using Syrorix.Services;
 using Xunit;
 
@@ -50,6 +51,7 @@ INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, ca
         [Fact]
         public void WizardMikroTest_AcceptsTheLogin_AndRefusesAWrongPassword()
         {
+            ConfigManager.Current.Syveza.IsConnected = true; // the wizard in edit mode, after a tested setup
             using (var wizard = new FrmInitialSetup())
             {
                 void Type(string name, string text) => ((TextBox)wizard.Controls.Find(name, true)[0]).Text = text;
@@ -67,6 +69,11 @@ INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, ca
                 tabs.SelectedIndex = 3;
                 Assert.Equal(0, tabs.SelectedIndex);
                 ((Button)wizard.Controls.Find("btnNext", true)[0]).PerformClick();
+                Assert.Equal(1, tabs.SelectedIndex);
+
+                // Syveza was tested before; the timeout is then typed as text: İleri warns and stays
+                Type("txtPos312Timeout", "otuz");
+                Assert.Equal(new[] { "Uyarı" }, PickerTests.AnsweringYes(((Button)wizard.Controls.Find("btnNext", true)[0]).PerformClick));
                 Assert.Equal(1, tabs.SelectedIndex);
 
                 Type("txtMikroPassword", "yanlis");

@@ -215,6 +215,12 @@ Devam etmek için ""İleri"" butonuna basınız.";
                             MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
+                    if (!int.TryParse(txtPos312Timeout.Text, out _))
+                    {
+                        MessageBox.Show("Lütfen Timeout (saniye) alanına sayı giriniz!", "Uyarı",
+                            MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return;
+                    }
                     SavePos312Config();
                     tabControl.SelectedIndex = _izinliSekme = 2;
                     UpdateSubtitle("Mikro ERP SQL Server bağlantı bilgilerini giriniz.");
