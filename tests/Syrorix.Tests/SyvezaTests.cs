@@ -17,6 +17,7 @@ namespace Syrorix.Tests
 {
     public class SyvezaTests : IDisposable
     {
+        // A2" has a quote mark in its code, as inch sizes do
         private const string MikroData = @"
 INSERT INTO STOKLAR (sto_kod, sto_isim, sto_kisa_ismi, sto_birim1_ad, sto_birim2_katsayi, sto_perakende_vergi, sto_reyon_kodu, sto_anagrup_kod, sto_lastup_date) VALUES
     ('A1', 'Türk Kahvesi 100 g', '', 'ADET', 12, 4, '2', '3', '2026-12-01 09:00:00.000'),
@@ -31,7 +32,6 @@ INSERT INTO CARI_HESAPLAR (cari_Guid, cari_kod, cari_unvan1, cari_vdaire_adi, ca
 INSERT INTO CARI_HESAP_ADRESLERI (adr_cari_kod, adr_adres_no, adr_cadde, adr_sokak, adr_ilce, adr_il, adr_iptal) VALUES
     ('120.0002', 1, 'Bağdat Cad.', 'Gül Sok.', 'Kadıköy', 'İstanbul', 0), ('120.0002', 2, 'Eski', '', '', '', 1);
 ";
-        // A2" has a quote mark in its code, as inch sizes do
         private const string SyvezaData = @"{""departments"": [
             {""id"": 1, ""name"": ""KDV %20"", ""taxValue"": 20}, {""id"": 2, ""name"": ""KDV %10"", ""taxValue"": 10}]}";
 
